@@ -1,0 +1,673 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Reflection;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Documents;
+using System.Windows.Ink;
+using System.Windows.Media.Imaging;
+
+namespace WpfOrderAgent
+{
+  /// <summary>
+  /// Interaction logic for MainWindow.xaml
+  /// </summary>
+  public partial class MainWindow : Window
+  {
+    // Paddingfactor to calculates left and right width for a DataGrid column
+    public const int PaddingFactor = 24;
+
+    private System.Windows.Forms.Integration.WindowsFormsHost host;
+
+    internal MainWindow Window;
+    internal Grid LayoutRoot;
+    internal Label DemoLabel;
+    internal Image StartLogo;
+    internal Label LabelMain_SelectedKunde;
+    internal Label LabelMain_SelectedDevice;
+    internal Label LabelMain;
+    internal DockPanel MainMenu;
+    internal Button bt_Kunde;
+    internal Button bt_Devices;
+    internal Button bt_Arbeitsauftrag;
+    internal Button bt_Reset;
+    internal Button bt_Reset_Copy;
+    internal Button bt_Einstellungen;
+    internal Button bt_kmNachweis;
+    internal Button bt_ModulRegistirerung;
+    internal DockPanel Kunde_Neu;
+    internal Button bt_KundeAnlegen;
+    internal Button bt_Kundelöschen;
+    internal TextBox Kunde_Neu_ID;
+    internal TextBox Kunde_Neu_Firma;
+    internal TextBox Kunde_Neu_Name;
+    internal TextBox Kunde_Neu_Straße;
+    internal TextBox Kunde_Neu_PLZ_Ort;
+    internal TextBox Kunde_Neu_Telefon;
+    internal TextBox Kunde_Neu_Mail;
+    internal TextBox Kunde_Neu_Fax;
+    internal TextBox Kunde_Neu_Anfahrt;
+    internal TextBox Kunde_Neu_StdSatz;
+    internal TextBox Kunde_Neu_km;
+    internal DockPanel Kunde_Übersicht;
+    internal Button bt_SelectKunde;
+    internal Button bt_NeuerKunde;
+    internal TextBox DGV_Kunde_SelID;
+    internal TextBox DGV_Kunde_SelFaName;
+    internal Button bt_Kunde_Edit;
+    internal DataGrid DGV_Kunden;
+    internal DockPanel TempFolder;
+    internal Image Icon_Achtung;
+    internal Image Icon_Info;
+    internal Image Icon_Frage;
+    internal DockPanel Kunde_Devices;
+    internal Button bt_SelectGerät;
+    internal Button bt_NeuesDevice;
+    internal TextBox DGV_Kunde_SelID1;
+    internal TextBox DGV_Kunde_SelFaName1;
+    internal Button bt_Device_Edit;
+    internal Button bt_KundeDevice_Filter;
+    internal DataGrid DGV_KundenDevice;
+    internal DockPanel LoginPanel;
+    internal Border LoginScreen;
+    internal TextBox LoginScreen_Benutzer;
+    internal PasswordBox LoginScreen_Passwort;
+    internal Button bt_Login_Panel_break;
+    internal Button bt_Login_Panel_Login;
+    internal Button bt_Keyboard_Copy;
+    internal Label LoginError;
+    internal TabControl TabControl_Arbeitsauftrag;
+    internal TabItem Arbeitszeit;
+    internal TextBox AA_StartZeit;
+    internal Button AA_GetStartZeit;
+    internal TextBox AA_StartTag;
+    internal CheckBox RoundStart;
+    internal TabItem TabControl_Tätigkeit;
+    internal Button AA_DeviceFrei;
+    internal RichTextBox AA_TätigkeitRich;
+    internal Button AA_Tätigkeit_Übernehmen;
+    internal DataGrid DGV_AA_KundenDevice;
+    internal Button AA_DeviceFilter;
+    internal Button AA_Tätigkeit_bt_zurück;
+    internal Button AA_Tätigkeit_bt_vor;
+    internal Button AA_Tätigkeit_Entfernen;
+    internal Button AA_Tätigkeit_Neu;
+    internal Label IntTätigkeitID;
+    internal Button AA_Tätigkeit_Ausschneiden;
+    internal Button AA_Tätigkeit_Einfügen;
+    internal Button AA_Tätigkeit_clear;
+    internal Button AA_DeviceHistory;
+    internal TabItem TabControl_Bemerkung;
+    internal RichTextBox AA_Bemerkung_Bemerkung;
+    internal RichTextBox AA_Bemerkung_Material;
+    internal RichTextBox AA_Bemerkung_intBemerkung;
+    internal TabItem TabControl_Bilder;
+    internal Grid AA_BildTab;
+    internal Image image1;
+    internal Button AA_Bilder_KundeGlob;
+    internal Button AA_Bilder_Device;
+    internal Button AA_Bilder_AA;
+    internal Button AA_Bilder_zurück;
+    internal Button AA_Bilder_Vor;
+    internal Button AA_Bilder_Vorschau;
+    internal Label fname;
+    internal Image E_MailIcon_Copy;
+    internal TabItem TabControl_Vorschau;
+    internal RichTextBox VorschauRB;
+    internal TabItem AA_ZusatzModul;
+    internal Button AA_Zusatz_ModulStart;
+    internal DataGrid DGV_AA_Module;
+    internal Button AA_Zusatz_Aktivieren;
+    internal TabItem TabControl_Close;
+    internal ScrollViewer ScrollViewer2;
+    internal TextBox AA_Close_Zeit;
+    internal Button AA_Close_GetEndZeit;
+    internal TextBox AA_Close_Tag;
+    internal Label AA_CloseStartLabel;
+    internal Label AA_Close_Label_Pause;
+    internal Button AA_Close_Pause_kleiner;
+    internal Button AA_Close_Pause_größer;
+    internal Label AA_Close_BerechneteZeit;
+    internal Label AA_Close_Label_zzgl;
+    internal Button AA_Close_zzgl_kleiner;
+    internal Button AA_Close_zzgl_größer;
+    internal Label AA_Close_BerechnungPreisOhneMatLabel;
+    internal Label AA_Close_Label_Anfahrt;
+    internal Button AA_Close_Anfahrt_kleiner;
+    internal Button AA_Close_Anfahrt_größer;
+    internal CheckBox AA_Close_OF;
+    internal InkCanvas AA_Close_Unterschrift;
+    internal Button AA_Close_Save;
+    internal CheckBox AA_Close_MailCopy;
+    internal Label AA_Close_Label_Mitarbeiter;
+    internal Button AA_Close_Mitarbeiter_kleiner;
+    internal Button AA_Close_Mitarbeiter_größer;
+    internal Button AA_Close_Barzahlung;
+    internal Label AA_Close_Label_Brutto;
+    internal Label AA_Close_Berechnete_Summe;
+    internal Button AA_Close_Unterschrift_reset;
+    internal CheckBox AA_Close_ShowPreview;
+    internal CheckBox RoundStop;
+    internal Button testButton;
+    internal Button bt_Close;
+    internal Button bt_Logout;
+    internal DockPanel Device_Neu;
+    internal TextBox Device_Neu_ID;
+    internal TextBox Device_Neu_Name;
+    internal TextBox Device_Neu_EAN;
+    internal Button bt_NeuesDeviceAnlegen;
+    internal Button bt_DeviceLöschen;
+    internal Button bt_Keyboard;
+    internal DockPanel Kunde_WorkerOrderPreview;
+    internal DockPanel Kunde_WorkerOrderPreview2;
+    internal Button WO_Preview_neu;
+    internal Button WO_Preview_Open;
+    internal TextBox DGV_Kunde_SelID2;
+    internal TextBox DGV_Kunde_SelFaName2;
+    internal DataGrid DGV_WorkOrderPreview;
+    internal DockPanel Einstellungen;
+    internal DockPanel Kunde_WorkerOrderPreview1;
+    internal Button Einstellungen_Speichern;
+    internal TextBox DGV_Kunde_SelID3;
+    internal TextBox DGV_Kunde_SelFaName3;
+    internal ScrollViewer ScrollViewer3;
+    internal TextBox E_Mail_SMTP;
+    internal TextBox E_Mail_AnzeigeName;
+    internal TextBox E_Mail_MailAdresse;
+    internal TextBox E_Mail_Port;
+    internal CheckBox E_Mail_SSL;
+    internal Button E_bt_Test;
+    internal TextBox E_AA_Zentrale;
+    internal TextBox E_AA_PicSpeicherort;
+    internal Button E_AA_bt_Durschsuchen;
+    internal TextBox E_DB_Bestätigung;
+    internal Button E_DB_bt_DBzurücksetzen;
+    internal Button E_DB_bt_DBSichern;
+    internal TextBox E_DB_Speicherort;
+    internal Button E_DB_bt_Dursuchen;
+    internal TextBox E_Mail_TestMailAdresse;
+    internal CheckBox E_DB_AutoBackuponClose;
+    internal CheckBox E_AA_AutoPicDelete;
+    internal CheckBox E_Mail_OrderPicSend;
+    internal Button E_DB_bt_DBzurücksetzen_Copy;
+    internal RichTextBox E_Mail_Header;
+    internal RichTextBox E_Mail_Footer;
+    internal TextBox E_Mail_Subject;
+    internal Button E_DB_bt_DBzurücksetzen_Copy1;
+    internal CheckBox BV_AutoLogin;
+    internal TextBox BV_Vorname;
+    internal TextBox BV_Nachname;
+    internal TextBox BV_EMail;
+    internal TextBox BV_KFZ;
+    internal Button BV_bt_New;
+    internal TextBox BV_ID;
+    internal Button BV_bt_Delete;
+    internal DataGrid DGV_BV;
+    internal TextBox BV_Login;
+    internal PasswordBox E_Mail_Passwort;
+    internal PasswordBox BV_Passwort;
+    internal DockPanel StartPanel;
+    internal Border LoginScreen1;
+    internal System.Windows.Forms.Integration.WindowsFormsHost LadeImage;
+    internal System.Windows.Forms.PictureBox LadeImage_;
+    internal Label LoginError1;
+    internal Grid Panel_DeviceHistory;
+    internal Label Device_HistoryLabel;
+    internal DataGrid DGV_DeviceHistory;
+    internal Button DeviceHistoryClose;
+    internal Image E_MailIcon;
+    internal Label LabelMain_Copy;
+    internal DockPanel kmNachweis;
+    internal Label Label_kmAktMonth;
+    internal Button bt_km_Nachweis_zurück;
+    internal Button bt_km_Nachweis_vor;
+    internal Button bt_km_Nachweis_Export;
+    internal Button bt_km_Nachweis_Sondereintrag;
+    internal Button bt_km_Nachweis_löschen;
+    internal DataGrid DGV_kmExport;
+    internal DockPanel Registrierung;
+    internal Button bt_register;
+    internal Button bt_addLicenceKey;
+    internal TextBox Register_Firma;
+    internal TextBox Register_Name;
+    internal TextBox Register_Straße;
+    internal TextBox Register_PLZ;
+    internal TextBox Register_Telefon;
+    internal TextBox Register_Mail;
+    internal TextBox Register_Fax;
+    internal TextBox Register_Hardwarekey;
+    internal Label Msg_HeaderText_Copy;
+    internal Label Msg_HeaderText_Copy1;
+    internal TextBox Register_Fax_Copy;
+    internal Button bt_Licencecost;
+    internal Label Msg_HeaderText_Copy2;
+    internal Image bt_PayPal;
+    internal DockPanel ModulRegistrierung;
+    internal Button mod_Aktivieren;
+    internal TextBox DGV_Kunde_SelID4;
+    internal TextBox DGV_Kunde_SelFaName4;
+    internal Button mod_DemoStart;
+    internal Button mod_CheckUpdate;
+    internal DataGrid DGV_Module;
+    internal Border StoryMsgBoxPanel;
+    internal DockPanel MsgBoxPaneliFrame;
+    internal Image Msg_Icon;
+    internal Label Msg_HeaderText;
+    internal Border MsgArt_OkayAbbrechen;
+    internal Button Msg_Abbrechen;
+    internal Button Msg_Okay;
+    internal Border Infotext;
+    internal Label Msg_InfoText2;
+    internal Border Device_Search;
+    internal Label WhatSearch;
+    internal TextBox UserSearchString;
+    internal Border KMSondereintrag;
+    internal Label WhatSearch1;
+    internal TextBox KM_Sondereintrag_Datum;
+    internal Label WhatSearch1_Copy;
+    internal TextBox KM_Sondereintrag_Fahrt;
+    internal Button KM_Sondereintrag_bt_heute;
+    internal Label WhatSearch1_Copy1;
+    internal TextBox KM_Sondereintrag_Strecke;
+    internal Label WhatSearch1_Copy2;
+    internal Border LicenceKey;
+    internal RichTextBox FreischaltKey;
+    internal Border Mod_Register;
+    internal Label WhatSearch_Copy;
+    internal TextBox mod_Register_ModName;
+    internal Label WhatSearch_Copy1;
+    internal TextBox mod_Register_Cost;
+    internal Label WhatSearch_Copy3;
+    internal TextBox mod_Register_Code;
+    internal Label WhatSearch_Copy2;
+    internal TextBox mod_Register_Hardware;
+    internal Label WhatSearch_Copy4;
+    internal Button bt_Home;
+
+    /// <summary>
+    /// Replaces the module database with a copy of default.mdb, and only when default.mdb exists.
+    /// Errors are swallowed; if the delete succeeds but the copy fails, VDE701702.mdb is left
+    /// missing.
+    /// </summary>
+    public void ResetModulDatabase()
+    {
+      if (File.Exists(workingDir2 + "\\Module\\Elektriker\\VDE701702\\database\\default.mdb"))
+      {
+        try
+        {
+          File.Delete(workingDir2 + "\\Module\\Elektriker\\VDE701702\\database\\VDE701702.mdb");
+          File.Copy(workingDir2 + "\\Module\\Elektriker\\VDE701702\\database\\default.mdb", workingDir2 + "\\Module\\Elektriker\\VDE701702\\database\\VDE701702.mdb");
+        }
+        catch
+        {
+          // ignored
+        }
+      }
+    }
+
+    public void Reset_Kunde_Device()
+    {
+      // Only the device selection is cleared; the customer and the order stay selected.
+      Active_Device = new string[100];
+      LabelMain_SelectedDevice.Content = "Gerät:";
+    }
+
+    /// <summary>
+    /// UnsavedWorkOrder is cleared and all selection arrays are replaced before
+    /// Reset_Arbeitsauftrag runs. Every slot starts as null, which callers test at index 0.
+    /// </summary>
+    public void Reset_Kunde()
+    {
+      UnsavedWorkOrder = false;
+      Active_Kunde = new string[100];
+      Active_Device = new string[100];
+      Active_Order = new string[100];
+      LabelMain_SelectedKunde.Content = "Kunde: ";
+      // The activity cache holds 9999 slots. The customer, device and order arrays hold 100 each.
+      AA_Tätigkeit_intCache = new string[9999];
+      LabelMain_SelectedDevice.Content = "Gerät:";
+      Reset_Arbeitsauftrag();
+    }
+
+    public void Reset_Arbeitsauftrag()
+    {
+      AA_StartTag.Text = "";
+      AA_StartZeit.Text = "";
+      // Tätigkeit
+      AA_TätigkeitRich.Document.Blocks.Clear();
+      DGV_AA_KundenDevice.ItemsSource = null;
+      // Bemerkung
+      AA_Bemerkung_Bemerkung.Document.Blocks.Clear();
+      AA_Bemerkung_Material.Document.Blocks.Clear();
+      AA_Bemerkung_intBemerkung.Document.Blocks.Clear();
+      // Close
+      AA_Close_Tag.Text = "";
+      AA_Close_Zeit.Text = "";
+      // These are the defaults for a new order: one worker, one trip, and no break or surcharge.
+      AA_Close_int_Mitarbeiter = 1;
+      AA_Close_int_Anfahrt = 1;
+      AA_Close_int_Pause = 0;
+      AA_Close_int_zzgl = 0;
+      AA_Close_OF.IsChecked = false;
+      AA_Close_MailCopy.IsChecked = false;
+      AA_Close_ShowPreview.IsChecked = false;
+      AA_Close_Unterschrift.Strokes.Clear();
+      // Save is re-enabled so the next order can be stored.
+      AA_Close_Save.IsEnabled = true;
+    }
+
+    /// <summary>
+    /// Returns the plain text of the whole document. Each paragraph end becomes "\r\n", so the text
+    /// usually ends with a line break.
+    /// </summary>
+    public string WPFRichToText(RichTextBox rtb)
+    {
+      var textRange = new TextRange(rtb.Document.ContentStart, rtb.Document.ContentEnd);
+      return textRange.Text;
+    }
+
+    // ***************************************************************************
+    // Auomatisch beim Start des Fotoarbeitsauftrags zum "DispatchTimer_Tick"
+    private void dispatcherTimer_Tick(object sender, EventArgs e)
+    {
+      // new pictures assigned?
+      bool isNew = false;
+
+      // is DB Check for Image Import Activ
+      var validate = mdbconnect.get_GlobVar("AA_BildImportActive");
+
+      // Import runs only when field 3 of "AA_BildImportActive" is exactly the lowercase string
+      // "true" and Active_Kunde[0] passes crypt.isItaDouble.
+      if (validate[3] == "true" && crypt.isItaDouble(Active_Kunde[0]))
+      {
+
+        // Aufnahmezeit für den aktuellen AA.
+        DateTime startTime2 = PictureStartTime;
+
+        // iCloud-Ordner abfragen
+        var validate2 = mdbconnect.get_GlobVar("AA_BildQuellFolder");
+        // The source folder is re-read on every tick, so a changed setting takes effect without a
+        // restart.
+        iCloud_Ordner = validate2[3];
+
+        // 1. Bilder einlesen
+        if (Directory.Exists(iCloud_Ordner))
+        {
+          string[] list = Directory.GetFiles(iCloud_Ordner);
+
+          // 2. Aktuellstes Bild auf die Aktuelle Uhrzeit überprüfen
+          foreach (string picPath in list)
+          {
+            var currentFile = new FileInfo(picPath);
+
+            // Nur für .jpg gültig  (.jpeg, .jpg)
+            if (currentFile.Extension.ToLower() == ".jpeg" || currentFile.Extension.ToLower() == ".jpg")
+            {
+              // Aufnahmezeit des Bildes
+              DateTime startTime1 = currentFile.CreationTime;
+              // Files created at or after PictureStartTime give ts <= 0 and are imported. With a
+              // start of 10:00:00, a photo created 10:00:05 gives -5 s and is taken; one created
+              // 09:59:59 gives +1 s and is left alone.
+              TimeSpan ts = startTime2 - startTime1;
+
+              // Formatierung des Dateinamens anpassen
+              string newNum = DateTime.Now.ToString("yyyyMMddHHmmss") + currentFile.Extension;
+
+              if (ts.TotalSeconds <= 0)
+              {
+                // Neuen Auftrag generieren
+                if (Active_Order[0] == null)
+                {
+                  // The order is created only when the first matching photo arrives.
+                  // Active_Order[0] is null after Reset_Kunde because it allocates a fresh array.
+                  Active_Order = mdbconnect.get_newOrderID(Active_Kunde, startTime2, ActiveUser);
+                }
+
+                // Datei in den definierten Ordner verschieben
+                File.Move(currentFile.FullName, iCloud_Ordner + "\\" + newNum);
+
+                // check for order folder
+                if (!Directory.Exists(workingDir2 + "\\Database\\Kunden\\" + Active_Kunde[0])) Directory.CreateDirectory(workingDir2 + "\\Database\\Kunden\\" + Active_Kunde[0]);
+
+                // Check, file Move or Copy
+                if (E_AA_AutoPicDelete_Bool)
+                  File.Move(iCloud_Ordner + "\\" + newNum, workingDir2 + "\\Database\\Kunden\\" + Active_Kunde[0] + "\\" + newNum);
+                else
+                {
+                  // Without auto-delete, the customer folder gets a copy, and the original is
+                  // moved into the "zugewiesen" subfolder of the source folder.
+                  File.Copy(iCloud_Ordner + "\\" + newNum, workingDir2 + "\\Database\\Kunden\\" + Active_Kunde[0] + "\\" + newNum);
+
+                  // check target-folder
+                  if (!Directory.Exists(iCloud_Ordner + "\\zugewiesen\\")) Directory.CreateDirectory(iCloud_Ordner + "\\zugewiesen\\");
+
+                  // move File into target
+                  File.Move(iCloud_Ordner + "\\" + newNum, iCloud_Ordner + "\\zugewiesen\\" + newNum);
+                }
+
+                // Datenbankeintrag erstellen um Datei zuordnen zu können
+                mdbconnect.Set_newImage(Active_Kunde, Active_Device, Active_Order, newNum);
+
+                // Hinweis, dass AA Fotografiert wurde
+                isNew = true;
+              }
+            }
+          }
+          // Bildervorschau updaten
+          if (isNew)
+          {
+            // Activate Image Preview
+            AA_Bilder_AA.Focus();
+
+            try
+            {
+              // The preview shows the first photo of the current order. Any exception while
+              // loading it is swallowed so the timer keeps running.
+              if (photocollection.GetPhotoCollection(workingDir2, Active_Kunde, Active_Device, Active_Order, "getOrder") > 0)
+              {
+                // start displaying photos
+                photocollection.MyIndex = 0;
+                photocollection.FileName = PhotosCollection.photofiles.GetValue(photocollection.MyIndex).ToString();
+                fname.Content = photocollection.FileName;
+
+                // display photo with full quality
+                var bmi2 = new BitmapImage();
+                bmi2.BeginInit();
+                bmi2.CacheOption = BitmapCacheOption.None;
+                // OnLoad reads the whole file during EndInit, so the image file is not kept open.
+                // IgnoreImageCache forces a re-read even when the same path was shown before.
+                bmi2.CacheOption = BitmapCacheOption.OnLoad;
+                bmi2.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+                bmi2.UriSource = new Uri(photocollection.FileName, UriKind.RelativeOrAbsolute);
+                bmi2.EndInit();
+                image1.Source = bmi2;
+              }
+              else MessageBox.Show("No photos found in this folder.", "photo viewer");
+            }
+            catch
+            {
+              // ignored
+            }
+          }
+        }
+      }
+    }
+    // ***************************************************************************
+
+    // **************************************************************************
+    // Automatisches wiederholtes versenden von noch nicht verschickten E-Mail
+    private void TryToSendMail_Timer_Tick(object sender, EventArgs e)
+    {
+      // Hintergundjob ausführen, wenn nicht bereits aktiv
+      if (!BW_TryToSendMail.IsBusy) BW_TryToSendMail.RunWorkerAsync();
+    }
+
+    // Start VK
+    private void StartVirtKeyboard()
+    {
+      string OpenString = workingDir2 + "\\ThirdPart\\VK\\FreeVK.exe";
+      var _info1 = new System.Diagnostics.ProcessStartInfo { UseShellExecute = true, WorkingDirectory = Environment.CurrentDirectory };
+      var _info2 = new System.Diagnostics.ProcessStartInfo
+      {
+        FileName = "cmd",
+        WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden
+      };
+
+      _info1.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+      _info2.Arguments = "/C " + OpenString;
+      System.Diagnostics.Process.Start(_info2);
+
+      VirtKeyboardIsVisible = true;
+    }
+
+    // Stop VK
+    private void StopVirtKeyboard()
+    { 
+      // Taskkill /IM /F force-ends every running FreeVK.exe by image name, not just one started by
+      // StartVirtKeyboard.
+      string OpenString = "Taskkill /IM FreeVK.exe /F";
+      var _info1 = new System.Diagnostics.ProcessStartInfo { UseShellExecute = true, WorkingDirectory = Environment.CurrentDirectory };
+      var _info2 = new System.Diagnostics.ProcessStartInfo
+      {
+        FileName = "cmd",
+        WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden
+      };
+
+      _info1.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+      _info2.Arguments = "/C " + OpenString;
+      System.Diagnostics.Process.Start(_info2);
+
+      VirtKeyboardIsVisible = false;
+    }
+
+    // Datensicherung
+    private void Backup()
+    {
+      var validate = mdbconnect.get_GlobVar("DB_BackupFolder");
+
+      if (Directory.Exists(validate[3]))
+      {
+        BackupError = false;
+
+        // The archive is named by date only, so the name changes once per day.
+        string archive = validate[3] + "\\" + DateTime.Now.ToString("yyyy-MM-dd") + ".zip";
+
+        // create a new 7z Archive
+        string OpenString = "\"\"" + workingDir2 + "\\ThirdPart\\7zip\\7z\" u \"" + archive + "\" \"" + workingDir2 + "\\*.*\" -r\"";
+
+        // If today's archive already exists, 7z "u" updates it; otherwise "a" creates it. So all
+        // backups made on one day end up in a single file.
+        if (!File.Exists(archive)) OpenString = "\"\"" + workingDir2 + "\\ThirdPart\\7zip\\7z\" a \"" + archive + "\" \"" + workingDir2 + "\\*.*\" -r\"";
+
+        var _info1 = new System.Diagnostics.ProcessStartInfo { UseShellExecute = true, WorkingDirectory = Environment.CurrentDirectory };
+
+        var _info2 = new System.Diagnostics.ProcessStartInfo
+        {
+          FileName = "cmd",
+          WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal
+        };
+
+        _info1.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
+
+        // cmd /C strips the first and last quote of a line that starts and ends with one. The
+        // extra outer quotes keep the 7z path and the archive path quoted after that.
+        _info2.Arguments = "/C " + OpenString;
+        // Process.Start returns at once. BackupError being false only means the backup folder
+        // existed, not that 7z finished or succeeded.
+        System.Diagnostics.Process.Start(_info2);
+      }
+      else
+      {
+        BackupError = true;
+
+        // msgbox wenn nicht an den Pfad angekommen werden kann
+        if (DB_SicherungAfterClose) MsgBox( 0, 2, 1, "Datensicherung abgebrochen, Backup Pfad nicht erreichbar!", "CloseApp");
+        else MsgBox( 0, 2, 1, "Datensicherung abgebrochen, Backup Pfad nicht erreichbar!", "");
+      }
+    }
+
+    // Export Tagesabschluss
+    private void WordFormular()
+    {
+      var validate = mdbconnect.get_GlobVar("DB_BackupFolder");
+
+      // The document opens only when the backup folder exists; the check does not look at where
+      // ExportVorlage.doc lies.
+      if (Directory.Exists(validate[3]))
+      {
+        var _info1 = new System.Diagnostics.ProcessStartInfo
+        {
+          UseShellExecute = true,
+          WorkingDirectory = Environment.CurrentDirectory
+        };
+
+        var _info2 = new System.Diagnostics.ProcessStartInfo
+        {
+          FileName = "cmd",
+          WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden
+        };
+
+        _info1.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+
+        string OpenString = workingDir2 + "\\ExportVorlage.doc";
+
+        // cmd /C with a document path starts whatever program is associated with that file type.
+        _info2.Arguments = "/C " + OpenString;
+        System.Diagnostics.Process.Start(_info2);
+      }
+    }
+
+    private void WordFormularKM()
+    {
+      var validate = mdbconnect.get_GlobVar("DB_BackupFolder");
+
+      if (Directory.Exists(validate[3]))
+      {
+        var _info1 = new System.Diagnostics.ProcessStartInfo
+        {
+          UseShellExecute = true,
+          WorkingDirectory = Environment.CurrentDirectory
+        };
+
+        var _info2 = new System.Diagnostics.ProcessStartInfo
+        {
+          FileName = "cmd",
+          WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden
+        };
+
+        _info1.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+
+        string OpenString = workingDir2 + "\\KMNachweis.doc";
+
+        _info2.Arguments = "/C " + OpenString;
+        System.Diagnostics.Process.Start(_info2);
+      }
+    }
+
+    // ÖffnenDatei
+    private void OpenFile(string Filename)
+    {
+      var _info1 = new System.Diagnostics.ProcessStartInfo
+      {
+        UseShellExecute = true,
+        WorkingDirectory = Environment.CurrentDirectory
+      };
+
+      var _info2 = new System.Diagnostics.ProcessStartInfo
+      {
+        FileName = "cmd",
+        WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden
+      };
+
+      _info1.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
+      // The doubled quotes survive cmd's stripping of the outer pair, so a file name containing
+      // spaces still reaches the associated program as one path.
+      _info2.Arguments = "/C \"\"" + Filename + "\"\"";
+      System.Diagnostics.Process.Start(_info2);
+
+      VirtKeyboardIsVisible = true;
+    }
+  }
+}
