@@ -235,7 +235,7 @@ namespace WpfOrderAgent
         /// the icon and header, and ButtonBox 0 to 3 the buttons. Any other value leaves that part
         /// as the previous call left it.
         /// </summary>
-        public void MsgBox(int TabPage, int MsgArt, int ButtonBox, string InfoBoxString, string internalMessageCode)
+        public void MsgBox(int TabPage, int MsgArt, int ButtonBox, string InfoBoxString, string internalMessageCode = "")
         {
 
             // Hidden first, together with the three panels hidden further down, so that at most

@@ -13,7 +13,6 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 using System.Xml;
-using WpfOrderAgent.SDE_Geraete;
 
 #endregion
 

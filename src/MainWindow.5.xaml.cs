@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Word = Microsoft.Office.Interop.Word;
-using Office = Microsoft.Office.Core;
 
 namespace WpfOrderAgent
 {
@@ -358,7 +357,7 @@ namespace WpfOrderAgent
             object document_Type = 0;
             object missingObj = Type.Missing;
 
-            Word.Application wordApplication = (Word.Application)Activator.CreateInstance(Type.GetTypeFromCLSID(new Guid("000209FF-0000-0000-C000-000000000046")));
+            Word.Application wordApplication = new Word.Application();
             doc = wordApplication.Documents.Add(ref templ_file, ref templ_new, ref document_Type, ref missingStr);
             // In DebugMode Word stays visible, and the document is neither saved, closed nor
             // mailed (see the !DebugMode block).
