@@ -1298,7 +1298,7 @@ public void FileWriteDebugging(String DebugMeldung)
             Boolean InternetOk = false;
             for (int i = 0; i < 3; i++)
             {
-                InternetOk = new Ping().Send("203.0.113.46", 500).Status == IPStatus.Success;
+                InternetOk = new Ping().Send(System.Configuration.ConfigurationManager.AppSettings["CheckInternetHost"], 500).Status == IPStatus.Success;
                 if (InternetOk == true)
                 {
                     break; // Sobald das Internet da ist, kann abgebrochen werden

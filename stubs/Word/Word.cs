@@ -15,9 +15,10 @@ namespace Microsoft.Office.Interop.Word
 
     public enum WdColor { wdColorBlue = 16711680, wdColorPaleBlue = 16764057 }
 
-    public interface _Application
+    public abstract class _Application
     {
-        void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument);
+        public Application Application => (Application)this;
+        public abstract void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument);
     }
 
     public interface _Document
@@ -30,9 +31,8 @@ namespace Microsoft.Office.Interop.Word
         public Application() { Documents = new Documents(this); }
         public Documents Documents { get; }
         public bool Visible { get; set; }
-        public Application Application => this;
         public Document ActiveDocument { get; internal set; }
-        public void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { Documents.Clear(); ActiveDocument = null; }
+        public override void Quit(ref object SaveChanges, ref object OriginalFormat, ref object RouteDocument) { Documents.Clear(); ActiveDocument = null; }
     }
 
     public class Documents : List<Document>
