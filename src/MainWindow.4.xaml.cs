@@ -309,6 +309,8 @@ namespace WpfOrderAgent
             {
                 DGV_AA_KundenDevice.ItemsSource = DT_KundenDevices.AsDataView();
                 DGV_KundenDevice.ItemsSource = DT_KundenDevices.AsDataView();
+                Autosize_DGV_KundenDevices();
+                Autosize_DGV_AA_KundenDevice();
             }
             if (e.ProgressPercentage == 0)
             {

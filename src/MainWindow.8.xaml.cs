@@ -125,5 +125,37 @@ namespace WpfOrderAgent
             if (OpenMessageBox == false)
                 HideMsgBox();
         }
+
+        // Bildschirmtastatur ein- und ausschalten; eingeschaltet öffnet sie sich auch beim Fokus
+        // eines Eingabefelds (FormColor_*).
+        private void bt_Keyboard_Click(object sender, RoutedEventArgs e)
+        {
+            ShowVirtKeyboard = !VirtKeyboardIsVisible;
+            if (VirtKeyboardIsVisible) StopVirtKeyboard(); else StartVirtKeyboard();
+        }
+
+        // Eingabefeld mit Fokus einfärben
+        private void Kunde_Neu_GotFocus(object sender, RoutedEventArgs e) { FormColor_KundeNeu(); }
+        private void LoginPanel_GotFocus(object sender, RoutedEventArgs e) { FormColor_LoginMenu(); }
+        private void Arbeitszeit_GotFocus(object sender, RoutedEventArgs e) { FormColor_AA_StartZeit(); }
+        private void TabControl_Tätigkeit_GotFocus(object sender, RoutedEventArgs e) { FormColor_AA_Tätigkeit(); }
+        private void TabControl_Bemerkung_GotFocus(object sender, RoutedEventArgs e) { FormColor_AA_Bemerkung(); }
+        private void TabControl_Close_GotFocus(object sender, RoutedEventArgs e) { FormColor_AA_Close(); }
+        private void Device_Search_GotFocus(object sender, RoutedEventArgs e) { FormColor_MsgBox(); }
+
+        private void AA_DeviceFilter_Click(object sender, RoutedEventArgs e)
+        {
+            MsgBox(1, 0, 3, "GeräteID / Name", "KundenDeviceFilter");
+        }
+
+        private void AA_DeviceHistory_Click(object sender, RoutedEventArgs e)
+        {
+            BW_DeviceHistory.RunWorkerAsync();
+        }
+
+        private void DeviceHistoryClose_Click(object sender, RoutedEventArgs e)
+        {
+            Panel_DeviceHistory.Visibility = Visibility.Hidden;
+        }
     }
 }

@@ -1320,7 +1320,7 @@ namespace WpfOrderAgent
                     }
                     else
                     {
-                        SetCommand(Result2[1], "Update Kunden_Device set  KundenID=?,  DeviceName=?,  EAN=?  where ID=" + Uebergabe[0], Uebergabe[0], Uebergabe[1], Uebergabe[2]);
+                        SetCommand(Result2[1], "Update Kunden_Device set  KundenID=?,  DeviceName=?,  EAN=?  where ID=" + Uebergabe[0], Active_Kunde[0], Uebergabe[1], Uebergabe[2]);
                         AccessReadersA[Result2[1]] = AccessCommandsA[Result2[1]].ExecuteReader();
                         AccessReadersA[Result2[1]].Close();
                     }
