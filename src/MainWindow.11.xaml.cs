@@ -1,7 +1,7 @@
 using System;
+using System.ComponentModel;
 using System.Data;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -82,12 +82,11 @@ namespace WpfOrderAgent
 
         #region Registrierung
 
+        readonly BackgroundWorker BW_SendRegisterMail = new BackgroundWorker();
+
         // Registrierungsanfrage mit den Register_*-Feldern und dem Hardware-Schlüssel an den Hersteller.
-        private async void bt_register_Click(object sender, RoutedEventArgs e)
+        private void bt_register_Click(object sender, RoutedEventArgs e)
         {
-            string[] An = new string[10];
-            string[] AtcMail = new string[10];
-            An[0] = "order@vendor.example";
             string str = "Registrierung erbeten: \n\n";
             str += "Firma          : " + Register_Firma.Text + "\n";
             str += "Name           : " + Register_Name.Text + "\n";
@@ -97,29 +96,50 @@ namespace WpfOrderAgent
             str += "E-Mail         : " + Register_Mail.Text + "\n";
             str += "Fax            : " + Register_Fax.Text + "\n";
             str += "HardwareID     : " + ActiveCPUID + "h\n";
+            BW_SendRegisterMail.RunWorkerAsync(str);
+        }
 
-            MsgBox(0, 4, 0, "Registrierungsanfrage wird gesendet, bitte warten...");
-            // Senden und Warten auf crypt.MailWasSend (wie BW_SendRegisterModMail) außerhalb der Oberfläche
-            bool gesendet = await Task.Run(() =>
+        // Senden und Warten auf crypt.MailWasSend wie BW_SendRegisterModMail_DoWork
+        private void BW_SendRegisterMail_DoWork(object sender, DoWorkEventArgs e)
+        {
+            BW_SendRegisterMail.ReportProgress(0);
+            string[] An = new string[10];
+            An[0] = "order@vendor.example";
+            bool MailTimeOut = true;
+            try
             {
-                try
+                crypt.SendMail(An, mdbconnect.get_MailAbsender(), "Registrierung erbeten", (string)e.Argument, 0, new string[10]);
+                for (int i = 0; i < 1000; i++)
                 {
-                    crypt.SendMail(An, mdbconnect.get_MailAbsender(), "Registrierung erbeten", str, 0, AtcMail);
-                    for (int i = 0; i < 1000; i++)
+                    if (crypt.MailWasSend)
                     {
-                        if (crypt.MailWasSend) return true;
-                        Thread.Sleep(300);
+                        MailTimeOut = false;
+                        break;
                     }
+                    Thread.Sleep(300);
                 }
-                catch (Exception ex)
-                {
-                    crypt.FileWriteDebugging("Registrierungsmail: " + ex.Message);
-                }
-                return false;
-            });
+            }
+            catch (Exception ex)
+            {
+                crypt.FileWriteDebugging("Registrierungsmail: " + ex.Message);
+            }
+            if (MailTimeOut) BW_SendRegisterMail.ReportProgress(2); else BW_SendRegisterMail.ReportProgress(1);
+        }
 
-            if (gesendet) MsgBox(0, 1, 1, "Die Registrierungsanfrage wurde erfolgreich gesendet!");
-            else MsgBox(0, 1, 1, "Die Registrierungsanfrage konnte nicht gesendet werden, prüfen Sie Ihre Internetverbindung\nund die E-Mail Einstellungen!");
+        private void BW_SendRegisterMail_ProgressChanged(object sender, ProgressChangedEventArgs e)
+        {
+            if (e.ProgressPercentage == 2)
+            {
+                MsgBox(0, 1, 1, "Die Registrierungsanfrage konnte nicht gesendet werden, prüfen Sie Ihre Internetverbindung\nund die E-Mail Einstellungen!");
+            }
+            if (e.ProgressPercentage == 1)
+            {
+                MsgBox(0, 1, 1, "Die Registrierungsanfrage wurde erfolgreich gesendet!");
+            }
+            if (e.ProgressPercentage == 0)
+            {
+                MsgBox(0, 4, 0, "Registrierungsanfrage wird gesendet, bitte warten...");
+            }
         }
 
         // Lizenzschlüssel eingeben: MsgBox TabPage 4, "Registrieren" prüft ihn in Msg_Okay_Click (LicenceKey).

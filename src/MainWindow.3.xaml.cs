@@ -178,6 +178,10 @@ namespace WpfOrderAgent
             BW_SendRegisterModMail.WorkerReportsProgress = true;
             BW_SendRegisterModMail.WorkerSupportsCancellation = true;
 
+            BW_SendRegisterMail.DoWork += new DoWorkEventHandler(BW_SendRegisterMail_DoWork);
+            BW_SendRegisterMail.ProgressChanged += new ProgressChangedEventHandler(BW_SendRegisterMail_ProgressChanged);
+            BW_SendRegisterMail.WorkerReportsProgress = true;
+
             BW_CheckUpdates_Module.DoWork += new DoWorkEventHandler(BW_CheckUpdates_Module_DoWork);
             BW_CheckUpdates_Module.ProgressChanged +=new ProgressChangedEventHandler(BW_CheckUpdates_Module_ProgressChanged);
             BW_CheckUpdates_Module.RunWorkerCompleted +=new RunWorkerCompletedEventHandler(BW_CheckUpdates_Module_RunWorkerCompleted);

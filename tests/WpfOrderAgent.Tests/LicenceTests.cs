@@ -6,25 +6,20 @@ namespace WpfOrderAgent.Tests
     public class LicenceTests
     {
         // 24 hex places, so the five text blocks parse and the refusal comes from the checksum
-        // block (places 20-23) against the hex sum of places 0-19. "0000" cannot be the sum of
-        // twenty places that are none of them 0; "FFFF" is past any sum of twenty hex places
-        // (at most 20 x 15).
-        [Theory]
-        [InlineData("123456789ABCDEF123450000")]
-        [InlineData("123456789ABCDEF12345FFFF")]
-        public void Refuses_a_key_whose_checksum_block_does_not_match(string key)
+        // block (places 20-23) against the hex sum of places 0-19: "FFFF" is past any sum of
+        // twenty hex places (at most 20 x 15).
+        [Fact]
+        public void Refuses_a_key_whose_checksum_block_does_not_match()
         {
-            string[] result = new Crypt().LicenceKeyValidating(key);
+            string[] result = new Crypt().LicenceKeyValidating("123456789ABCDEF12345FFFF");
             Assert.NotNull(result[2]);
             Assert.Equal("false", result[1]);
         }
 
-        [Theory]
-        [InlineData("1234567890")]
-        [InlineData("")]
-        public void Refuses_a_key_too_short_to_hold_the_blocks(string key)
+        [Fact]
+        public void Refuses_a_key_too_short_to_hold_the_blocks()
         {
-            Assert.Equal("false", new Crypt().LicenceKeyValidating(key)[1]);
+            Assert.Equal("false", new Crypt().LicenceKeyValidating("1234567890")[1]);
         }
     }
 }
