@@ -494,7 +494,7 @@ namespace WpfOrderAgent
                     object oValue1 = "Anfahrt";
                     oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
                     oRange = oBookmark.Range;
-                    oRange.Text = ArbeitsauftragArray[4] + "x";
+                    oRange.Text = ArbeitsauftragArray[5] + "x";
                 }
                 if (oWordDoc.Bookmarks.Exists("Arbeitszeit"))
                 {
