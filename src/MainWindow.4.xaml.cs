@@ -344,19 +344,7 @@ namespace WpfOrderAgent
                 //Es sind keine Arbeitsaufträge vorhanden, sofort den Arbeitsauftrag_Form öffnen
                 if (DT_WorkOrder.Rows.Count == 0)
                 {
-                    Arbeitsauftrag_Aktiv = false;
-                    UnvisibleAllWindows();
-                    //Zusatzmodul aus vorhandenen ArbeitsAufträgen möglich?
-                    //Starte Laden der verfügbaren IT-Module
-                    BW_AA_Module.RunWorkerAsync();
-                    TabControl_Arbeitsauftrag.Visibility = Visibility.Visible;
-                    Arbeitsauftrag_Aktiv = true;
-                    if (zurückButtonPressed == false)
-                    {
-                        if (!BW_KundenDevices.IsBusy) BW_KundenDevices.RunWorkerAsync();
-                        WindowZeiger += 1;
-                        WindowZeigerArray[WindowZeiger] = "bt_Arbeitsauftrag_Click";
-                    }
+                    Öffne_Arbeitsauftrag();
                 }
             }
             if (e.ProgressPercentage == 0)

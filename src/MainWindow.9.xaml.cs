@@ -89,14 +89,16 @@ namespace WpfOrderAgent
             Öffne_Arbeitsauftrag();
         }
 
-        // Öffnet die Registerkarten wie der Zweig ohne Aufträge in BW_WorkOrderPreview_ProgressChanged,
-        // dazu auf der ersten Karte (Startzeit); Arbeitsauftrag_Aktiv ist dabei noch false, die
-        // Prüfungen von TabControl_Arbeitsauftrag_SelectionChanged laufen also nicht.
+        // Öffnet die Registerkarten auf der ersten Karte (Startzeit); Arbeitsauftrag_Aktiv ist dabei
+        // noch false, die Prüfungen von TabControl_Arbeitsauftrag_SelectionChanged laufen also nicht.
+        // Auch BW_WorkOrderPreview öffnet so einen neuen Auftrag, wenn der Kunde noch keinen hat.
         private void Öffne_Arbeitsauftrag()
         {
             Arbeitsauftrag_Aktiv = false;
             TabControl_Arbeitsauftrag.SelectedIndex = 0;
             UnvisibleAllWindows();
+            //Zusatzmodul aus vorhandenen ArbeitsAufträgen möglich?
+            //Starte Laden der verfügbaren IT-Module
             BW_AA_Module.RunWorkerAsync();
             TabControl_Arbeitsauftrag.Visibility = Visibility.Visible;
             Arbeitsauftrag_Aktiv = true;
