@@ -74,7 +74,7 @@ namespace WpfOrderAgent
                     i++;
                 }
 
-                string ODBCString = @"Driver={Microsoft Access Driver (*.mdb)};DBQ=" + MDBPath + ";pwd=<database-password>";
+                string ODBCString = @"Driver={Microsoft Access Driver (*.mdb)};DBQ=" + MDBPath + ";Database=" + MDBPath + ";pwd=<database-password>";
 
                 dbAccessA[Result[1]] = new OdbcConnection(ODBCString);
                 dbAccessA[Result[1]].Open();
