@@ -272,7 +272,7 @@ public void FileWriteDebugging(String DebugMeldung)
             TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
             DES.IV = new Byte[8];
             PasswordDeriveBytes pdb = new PasswordDeriveBytes(dKey, new Byte[0]);
-            DES.Key = pdb.CryptDeriveKey("RC2", "MD5", 128, new Byte[8]);
+            DES.Key = DeriveKey(pdb, dKey);
 
             MemoryStream memStream = new MemoryStream(plainMessage.Length * 2);
             CryptoStream encStream = new CryptoStream(memStream, DES.CreateEncryptor(), CryptoStreamMode.Write);
@@ -290,6 +290,21 @@ public void FileWriteDebugging(String DebugMeldung)
             return Convert.ToBase64String(encryptedBytes);
 
 
+        }
+
+        // Schlüssel aus dem Passwort über CryptDeriveKey des Windows-Kryptoproviders. Mono kennt ihn
+        // nicht (NotSupportedException: "CspParameters are not supported"); dort wird der
+        // 128-Bit-Schlüssel als MD5-Hash des Passworts gebildet.
+        private static Byte[] DeriveKey(PasswordDeriveBytes pdb, String Passwort)
+        {
+            try
+            {
+                return pdb.CryptDeriveKey("RC2", "MD5", 128, new Byte[8]);
+            }
+            catch (NotSupportedException)
+            {
+                return MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(Passwort));
+            }
         }
 
         //Methode: Berechnung der Passwörter für das Crypten und Decrypten
@@ -472,7 +487,7 @@ public void FileWriteDebugging(String DebugMeldung)
             TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
             DES.IV = new Byte[8];
             PasswordDeriveBytes pdb = new PasswordDeriveBytes(CryptPwd, new Byte[0]);
-            DES.Key = pdb.CryptDeriveKey("RC2", "MD5", 128, new Byte[8]);
+            DES.Key = DeriveKey(pdb, CryptPwd);
 
             MemoryStream memStream = new MemoryStream(plainMessage.Length * 2);
             CryptoStream encStream = new CryptoStream(memStream, DES.CreateEncryptor(), CryptoStreamMode.Write);
@@ -505,7 +520,7 @@ public void FileWriteDebugging(String DebugMeldung)
             TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
             DES.IV = new Byte[8];
             PasswordDeriveBytes pdb = new PasswordDeriveBytes(CryptPwd, new Byte[0]);
-            DES.Key = pdb.CryptDeriveKey("RC2", "MD5", 128, new Byte[8]);
+            DES.Key = DeriveKey(pdb, CryptPwd);
 
             MemoryStream memStream = new MemoryStream(plainMessage.Length * 2);
             CryptoStream encStream = new CryptoStream(memStream, DES.CreateEncryptor(), CryptoStreamMode.Write);
@@ -613,7 +628,7 @@ public void FileWriteDebugging(String DebugMeldung)
                     TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
                     DES.IV = new Byte[8];
                     PasswordDeriveBytes pdb = new PasswordDeriveBytes(CryptPwd, new Byte[0]);
-                    DES.Key = pdb.CryptDeriveKey("RC2", "MD5", 128, new Byte[8]);
+                    DES.Key = DeriveKey(pdb, CryptPwd);
 
 
                     Byte[] encryptedBytes = Convert.FromBase64String(encryptedBase64);
@@ -674,7 +689,7 @@ public void FileWriteDebugging(String DebugMeldung)
                 TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
                 DES.IV = new Byte[8];
                 PasswordDeriveBytes pdb = new PasswordDeriveBytes(CryptPwd, new Byte[0]);
-                DES.Key = pdb.CryptDeriveKey("RC2", "MD5", 128, new Byte[8]);
+                DES.Key = DeriveKey(pdb, CryptPwd);
 
                 Byte[] encryptedBytes = Convert.FromBase64String(encryptedBase64);
                 MemoryStream memStream = new MemoryStream(encryptedBase64.Length);

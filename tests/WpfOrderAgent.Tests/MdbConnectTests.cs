@@ -158,6 +158,7 @@ namespace WpfOrderAgent.Tests
             DataTable edited = db.get_KundenDevices("1", None);
             Assert.Equal(new[] { "Heizung Vitola" }, Col(edited, "DeviceName"));
             Assert.Equal(new[] { "4009" }, Col(edited, "EAN"));
+            Assert.Equal(new[] { "0" }, Col(edited, "KdID")); // stays with its customer
 
             Assert.True(db.Del_KundeDevice(Device("0")));
             Assert.Equal(new[] { "1", "2" }, Col(db.get_KundenDevices("", None), "ID"));
