@@ -271,8 +271,7 @@ public void FileWriteDebugging(String DebugMeldung)
 
             TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
             DES.IV = new Byte[8];
-            PasswordDeriveBytes pdb = new PasswordDeriveBytes(dKey, new Byte[0]);
-            DES.Key = DeriveKey(pdb, dKey);
+            DES.Key = DeriveKey(dKey);
 
             MemoryStream memStream = new MemoryStream(plainMessage.Length * 2);
             CryptoStream encStream = new CryptoStream(memStream, DES.CreateEncryptor(), CryptoStreamMode.Write);
@@ -295,11 +294,11 @@ public void FileWriteDebugging(String DebugMeldung)
         // Schlüssel aus dem Passwort über CryptDeriveKey des Windows-Kryptoproviders. Mono kennt ihn
         // nicht (NotSupportedException: "CspParameters are not supported"); dort wird der
         // 128-Bit-Schlüssel als MD5-Hash des Passworts gebildet.
-        private static Byte[] DeriveKey(PasswordDeriveBytes pdb, String Passwort)
+        private static Byte[] DeriveKey(String Passwort)
         {
             try
             {
-                return pdb.CryptDeriveKey("RC2", "MD5", 128, new Byte[8]);
+                return new PasswordDeriveBytes(Passwort, new Byte[0]).CryptDeriveKey("RC2", "MD5", 128, new Byte[8]);
             }
             catch (NotSupportedException)
             {
@@ -486,8 +485,7 @@ public void FileWriteDebugging(String DebugMeldung)
 
             TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
             DES.IV = new Byte[8];
-            PasswordDeriveBytes pdb = new PasswordDeriveBytes(CryptPwd, new Byte[0]);
-            DES.Key = DeriveKey(pdb, CryptPwd);
+            DES.Key = DeriveKey(CryptPwd);
 
             MemoryStream memStream = new MemoryStream(plainMessage.Length * 2);
             CryptoStream encStream = new CryptoStream(memStream, DES.CreateEncryptor(), CryptoStreamMode.Write);
@@ -519,8 +517,7 @@ public void FileWriteDebugging(String DebugMeldung)
 
             TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
             DES.IV = new Byte[8];
-            PasswordDeriveBytes pdb = new PasswordDeriveBytes(CryptPwd, new Byte[0]);
-            DES.Key = DeriveKey(pdb, CryptPwd);
+            DES.Key = DeriveKey(CryptPwd);
 
             MemoryStream memStream = new MemoryStream(plainMessage.Length * 2);
             CryptoStream encStream = new CryptoStream(memStream, DES.CreateEncryptor(), CryptoStreamMode.Write);
@@ -627,8 +624,7 @@ public void FileWriteDebugging(String DebugMeldung)
                     String CryptPwd = Passwort_Crypt[Convert.ToInt16(RandomNumber1)];
                     TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
                     DES.IV = new Byte[8];
-                    PasswordDeriveBytes pdb = new PasswordDeriveBytes(CryptPwd, new Byte[0]);
-                    DES.Key = DeriveKey(pdb, CryptPwd);
+                    DES.Key = DeriveKey(CryptPwd);
 
 
                     Byte[] encryptedBytes = Convert.FromBase64String(encryptedBase64);
@@ -688,8 +684,7 @@ public void FileWriteDebugging(String DebugMeldung)
                 String CryptPwd = Masterkey;
                 TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
                 DES.IV = new Byte[8];
-                PasswordDeriveBytes pdb = new PasswordDeriveBytes(CryptPwd, new Byte[0]);
-                DES.Key = DeriveKey(pdb, CryptPwd);
+                DES.Key = DeriveKey(CryptPwd);
 
                 Byte[] encryptedBytes = Convert.FromBase64String(encryptedBase64);
                 MemoryStream memStream = new MemoryStream(encryptedBase64.Length);
