@@ -24,8 +24,8 @@ namespace WpfOrderAgent
         }
 
         /// <summary>
-        /// Speichert die Einstellungen mit den Stellen, die Update_Einstellungen liest, und setzt
-        /// danach die Laufzeitwerte, die BW_Start_DoWork beim Start liest, damit sie sofort gelten.
+        /// Speichert die Einstellungen mit den Stellen, die Update_Einstellungen liest, und liest
+        /// danach die Laufzeitwerte neu (Lade_Einstellungen), damit sie sofort gelten.
         /// </summary>
         private void Einstellungen_Speichern_Click(object sender, RoutedEventArgs e)
         {
@@ -51,17 +51,8 @@ namespace WpfOrderAgent
 
             if (mdbconnect.Update_Einstellungen(Übergabe))
             {
-                // Laufzeitwerte wie in BW_Start_DoWork
-                WithoutLogin = Übergabe[16] == "true";
-                DB_SicherungAfterClose = Übergabe[11] == "true";
-                E_AA_AutoPicDelete_Bool = Übergabe[9] == "true";
-                E_MailZentrale_mitProjektBilder = Übergabe[12] == "true";
-                if (Übergabe[7] != "") WorkOrderInterneMailAdresse = Übergabe[7];
-                iCloud_Ordner = Übergabe[8];
-                E_MailAbsender = mdbconnect.get_MailAbsender();
-                E_MailHeader = E_MailAbsender[7];
-                E_MailFooter = E_MailAbsender[8];
-                E_MailSubject = E_MailAbsender[9];
+                // Laufzeitwerte wie beim Start
+                Lade_Einstellungen();
 
                 E_Mail_Passwort.Password = "";
                 MsgBox(0, 1, 1, "Die Einstellungen wurden gespeichert.", "");

@@ -35,20 +35,7 @@ namespace WpfOrderAgent
                 return;
             }
 
-            // Einstellungen
-            WithoutLogin = mdbconnect.get_GlobVar("AutoLogin")[3] == "true";
-            DB_SicherungAfterClose = mdbconnect.get_GlobVar("E_DB_AutoBackuponClose")[3] == "true";
-            E_AA_AutoPicDelete_Bool = mdbconnect.get_GlobVar("E_AA_AutoPicDelete")[3] == "true";
-            E_MailZentrale_mitProjektBilder = mdbconnect.get_GlobVar("E-MailZentrale_PicSend")[3] == "true";
-            string zentrale = mdbconnect.get_GlobVar("E_AA_Zentrale")[3];
-            if (zentrale != "") WorkOrderInterneMailAdresse = zentrale;
-            Modul_AutoImageImport = mdbconnect.get_GlobVar("AA_AutoImport")[3] == "true";
-            iCloud_Ordner = mdbconnect.get_GlobVar("AA_BildQuellFolder")[3];
-            FirstSoftwareStart = mdbconnect.get_GlobVar("FirstSoftwareStart")[3] == "true";
-            E_MailAbsender = mdbconnect.get_MailAbsender();
-            E_MailHeader = E_MailAbsender[7];
-            E_MailFooter = E_MailAbsender[8];
-            E_MailSubject = E_MailAbsender[9];
+            Lade_Einstellungen();
 
             // Hardware
             try { ActiveCPUID = get_CPUID(); } catch { ActiveCPUID = ""; }
@@ -70,6 +57,26 @@ namespace WpfOrderAgent
             }
 
             if (WithoutLogin) ActiveUser = mdbconnect.get_User("", "withoutLoginName");
+        }
+
+        /// <summary>
+        /// Liest die Einstellungen, die zur Laufzeit gelten: beim Start und nach dem Speichern.
+        /// </summary>
+        private void Lade_Einstellungen()
+        {
+            WithoutLogin = mdbconnect.get_GlobVar("AutoLogin")[3] == "true";
+            DB_SicherungAfterClose = mdbconnect.get_GlobVar("E_DB_AutoBackuponClose")[3] == "true";
+            E_AA_AutoPicDelete_Bool = mdbconnect.get_GlobVar("E_AA_AutoPicDelete")[3] == "true";
+            E_MailZentrale_mitProjektBilder = mdbconnect.get_GlobVar("E-MailZentrale_PicSend")[3] == "true";
+            string zentrale = mdbconnect.get_GlobVar("E_AA_Zentrale")[3];
+            if (zentrale != "") WorkOrderInterneMailAdresse = zentrale;
+            Modul_AutoImageImport = mdbconnect.get_GlobVar("AA_AutoImport")[3] == "true";
+            iCloud_Ordner = mdbconnect.get_GlobVar("AA_BildQuellFolder")[3];
+            FirstSoftwareStart = mdbconnect.get_GlobVar("FirstSoftwareStart")[3] == "true";
+            E_MailAbsender = mdbconnect.get_MailAbsender();
+            E_MailHeader = E_MailAbsender[7];
+            E_MailFooter = E_MailAbsender[8];
+            E_MailSubject = E_MailAbsender[9];
         }
 
         /// <summary>
@@ -163,7 +170,7 @@ namespace WpfOrderAgent
             Zeige_Foto();
         }
 
-        // Zeigt das Foto an MyIndex wie dispatcherTimer_Tick, dazu ob es per Mail mitgeht.
+        // Zeigt das Foto an MyIndex, dazu ob es per Mail mitgeht (Bildbuttons und dispatcherTimer_Tick).
         private void Zeige_Foto()
         {
             try
@@ -173,6 +180,8 @@ namespace WpfOrderAgent
 
                 BitmapImage bmi2 = new BitmapImage();
                 bmi2.BeginInit();
+                // OnLoad reads the whole file during EndInit, so the image file is not kept open.
+                // IgnoreImageCache forces a re-read even when the same path was shown before.
                 bmi2.CacheOption = BitmapCacheOption.OnLoad;
                 bmi2.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
                 bmi2.UriSource = new Uri(photocollection.FileName, UriKind.RelativeOrAbsolute);
