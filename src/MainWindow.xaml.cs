@@ -204,20 +204,7 @@ namespace WpfOrderAgent
               {
                 // start displaying photos
                 photocollection.MyIndex = 0;
-                photocollection.FileName = PhotosCollection.photofiles.GetValue(photocollection.MyIndex).ToString();
-                fname.Content = photocollection.FileName;
-
-                // display photo with full quality
-                var bmi2 = new BitmapImage();
-                bmi2.BeginInit();
-                bmi2.CacheOption = BitmapCacheOption.None;
-                // OnLoad reads the whole file during EndInit, so the image file is not kept open.
-                // IgnoreImageCache forces a re-read even when the same path was shown before.
-                bmi2.CacheOption = BitmapCacheOption.OnLoad;
-                bmi2.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-                bmi2.UriSource = new Uri(photocollection.FileName, UriKind.RelativeOrAbsolute);
-                bmi2.EndInit();
-                image1.Source = bmi2;
+                Zeige_Foto();
               }
               else MessageBox.Show("No photos found in this folder.", "photo viewer");
             }
