@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -184,11 +185,12 @@ namespace WpfOrderAgent
 
         /// <summary>
         /// Speichert den Benutzer; Add_User legt ihn unter seinem Login an oder ändert den
-        /// vorhandenen. Ein neuer Benutzer (ohne Nummer) mit vergebenem Login wird abgewiesen.
+        /// vorhandenen. Ein vergebener Login wird abgewiesen, außer es ist der des gewählten Benutzers.
         /// </summary>
         private void BV_bt_New_Click(object sender, RoutedEventArgs e)
         {
-            if (BV_ID.Text == "" && mdbconnect.get_UserExcist(BV_Login.Text))
+            bool eigenerLogin = DT_BV.AsEnumerable().Any(r => r["ID"].ToString() == BV_ID.Text && r["Login"].ToString() == BV_Login.Text);
+            if (!eigenerLogin && mdbconnect.get_UserExcist(BV_Login.Text))
             {
                 MsgBox(0, 2, 1, "Der Login " + BV_Login.Text + " ist bereits vergeben,\nder Vorgang wurde abgebrochen!", "");
                 return;

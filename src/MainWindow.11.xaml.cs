@@ -158,7 +158,7 @@ namespace WpfOrderAgent
 
         private void bt_PayPal_MouseUp(object sender, MouseButtonEventArgs e)
         {
-            OpenFile(PayPalLink);
+            System.Diagnostics.Process.Start(PayPalLink);
         }
 
         #endregion

@@ -45,7 +45,7 @@ namespace WpfOrderAgent
                         if (File.Exists(workingDir2 + "\\Temp\\Export_" + WorkOrder_MailSendList[i] + ".doc"))
                         {
                             string[] Err = new string[99];
-                            string[] AttachedArray = new string[10];
+                            string[] AttachedArray = new string[100];
                             Err[0] = WorkOrder_MailSendList[i + 1000];
                             // Kundendaten holen ...
                             string[] Kunde = mdbconnect.get_KundenDetails(Err);
@@ -118,7 +118,7 @@ namespace WpfOrderAgent
                                 to_[0] = Kunde[6];
                                 // The attachment list is rebuilt rather than reused, so the office
                                 // photo set never goes to the customer.
-                                AttachedArray = new string[10];
+                                AttachedArray = new string[100];
                                 AttachedArray[0] = workingDir2 + "\\Temp\\Export_" + WorkOrder_MailSendList[i] + ".doc";
                                 string[] PhotoFileArray2 = new string[10];
                                 string[] AAArray2 = new string[10];
@@ -343,7 +343,7 @@ namespace WpfOrderAgent
         private void BW_kmNachweisExport_DoWork(object sender, DoWorkEventArgs e)
         {
             BW_kmNachweisExport.ReportProgress(0);
-            DateTime Month_BeginDate = Akt_kmNachweis.AddDays((double)(-(DateTime.Today.Day - 1)));
+            DateTime Month_BeginDate = Akt_kmNachweis.AddDays((double)(-(Akt_kmNachweis.Day - 1)));
             // The end date is one day before the same day of the next month. A begin on the 1st
             // gives the last day of that month.
             DateTime Month_EndDate = Month_BeginDate.AddMonths(1).AddDays(-1.0);

@@ -22,7 +22,7 @@ namespace WpfOrderAgent
             {
                 // Index 8 must be "true" to start. Customer, folder and user are each passed
                 // encrypted as separate arguments prefixed with "-".
-                if (SelModule[8] == "true") OpenFile(workingDir2 + SelModule[7] + " -SoftStart -" + crypt.EncryptMessage(Active_Kunde[0], false) + " -" + crypt.EncryptMessage(workingDir2, false) + " -" + crypt.EncryptMessage(ActiveUser[6], false));
+                if (SelModule[8] == "true") System.Diagnostics.Process.Start(workingDir2 + SelModule[7], "-SoftStart -" + crypt.EncryptMessage(Active_Kunde[0], false) + " -" + crypt.EncryptMessage(workingDir2, false) + " -" + crypt.EncryptMessage(ActiveUser[6], false));
                 else MsgBox(0, 2, 1, "Das Modul kann nicht gestartet werden, registrierung erforderlich!", "");
             }
         }

@@ -26,6 +26,7 @@ namespace WpfOrderAgent
             workingDir2 = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             mdbconnect.Set_DebugString(workingDir2, workingDir2 + "\\Debug.txt", workingDir2 + "\\Database\\WorkOrder.mdb");
             crypt.set_InternalDebugFilenameString(workingDir2 + "\\Debug.txt");
+            if (!Directory.Exists(workingDir2 + "\\Temp")) Directory.CreateDirectory(workingDir2 + "\\Temp");
 
             if (mdbconnect.get_GlobVar("AutoLogin")[0] != "DB Connection is successfully")
             {
@@ -92,12 +93,12 @@ namespace WpfOrderAgent
 
         /// <summary>
         /// neu: hängt die Tätigkeit an die erste freie Stelle an; sonst überschreibt sie die Stelle
-        /// von AA_TätigkeitArrayZeiger (anhängen, wenn er -1 ist).
+        /// von AA_TätigkeitArrayZeiger (anhängen, wenn er -1 ist oder die Stelle leer).
         /// </summary>
         public void Set_AA_Tätigkeit_intCache(string[] device, string text, bool neu)
         {
             int stelle = AA_TätigkeitArrayZeiger;
-            if (neu || stelle < 0)
+            if (neu || stelle < 0 || AA_Tätigkeit_intCache[stelle] == null)
             {
                 stelle = 0;
                 while (AA_Tätigkeit_intCache[stelle] != null) stelle++;

@@ -23,7 +23,8 @@ namespace WpfOrderAgent
                 FilterString_Kunden = UserSearchString.Text;
                 BW_KundenPreview.RunWorkerAsync();
             }
-            if (code == "KundenDeviceFilter")
+            // AA_DeviceFilter: dieselbe Suche aus dem offenen Arbeitsauftrag; Abbrechen schließt dort nur die Box.
+            if (code == "KundenDeviceFilter" || code == "AA_DeviceFilter")
             {
                 FilterString_KundenDevices = UserSearchString.Text;
                 BW_KundenDevices.RunWorkerAsync();
@@ -145,7 +146,7 @@ namespace WpfOrderAgent
 
         private void AA_DeviceFilter_Click(object sender, RoutedEventArgs e)
         {
-            MsgBox(1, 0, 3, "GeräteID / Name", "KundenDeviceFilter");
+            MsgBox(1, 0, 3, "GeräteID / Name", "AA_DeviceFilter");
         }
 
         private void AA_DeviceHistory_Click(object sender, RoutedEventArgs e)

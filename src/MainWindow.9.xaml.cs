@@ -337,13 +337,14 @@ namespace WpfOrderAgent
             Berechne_Summe();
         }
 
-        // Barzahlung: zeigt die Bruttosumme, die beim Öffnen der Karte ausgeblendet wird.
+        // Barzahlung: zeigt Netto- und Bruttosumme, die beim Öffnen der Karte ausgeblendet werden.
         private void AA_Close_Barzahlung_Click(object sender, RoutedEventArgs e)
         {
             Berechne_Stunden();
             Berechne_Summe();
             AA_Close_Label_Brutto.Visibility = Visibility.Visible;
             AA_Close_Berechnete_Summe.Visibility = Visibility.Visible;
+            AA_Close_BerechnungPreisOhneMatLabel.Visibility = Visibility.Visible;
         }
 
         private void AA_Close_Unterschrift_reset_Click(object sender, RoutedEventArgs e)
@@ -371,7 +372,6 @@ namespace WpfOrderAgent
             // Unterschrift für die Unterschrift-Textmarke von BW_Export
             if (AA_Close_Unterschrift.Strokes.Count > 0)
             {
-                if (!Directory.Exists(workingDir2 + "\\Temp")) Directory.CreateDirectory(workingDir2 + "\\Temp");
                 exportToJPG.Export(AA_Close_Unterschrift, workingDir2 + "\\Temp\\Unterschrift" + Active_Order[0] + ".jpg");
             }
 

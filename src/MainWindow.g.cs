@@ -359,6 +359,7 @@ namespace WpfOrderAgent {
                                 Active_Kunde[0] = selectedItem.Row.ItemArray[2].ToString();
                                 Active_Device[0] = selectedItem.Row.ItemArray[0].ToString();
                                 Active_Device[1] = selectedItem.Row.ItemArray[3].ToString();
+                                Active_Device[2] = selectedItem.Row.ItemArray[4].ToString();
                                 Active_Kunde = mdbconnect.get_KundenDetails(Active_Kunde);
                             } else {
                                 Reset_Kunde();

@@ -147,8 +147,8 @@ namespace WpfOrderAgent
               // 09:59:59 gives +1 s and is left alone.
               TimeSpan ts = startTime2 - startTime1;
 
-              // Formatierung des Dateinamens anpassen
-              string newNum = DateTime.Now.ToString("yyyyMMddHHmmss") + currentFile.Extension;
+              // Formatierung des Dateinamens anpassen; der Quellname hält zwei Bilder derselben Sekunde auseinander
+              string newNum = DateTime.Now.ToString("yyyyMMddHHmmss") + "_" + currentFile.Name;
 
               if (ts.TotalSeconds <= 0)
               {

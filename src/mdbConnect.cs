@@ -2348,6 +2348,10 @@ namespace WpfOrderAgent
                     AccessReadersA[Result2[1]] = AccessCommandsA[Result2[1]].ExecuteReader();
                     AccessReadersA[Result2[1]].Close();
 
+                    AccessCommandsA[Result2[1]].CommandText = "Update Variables set Wert='false' where Variable='FirstSoftwareStart'";
+                    AccessReadersA[Result2[1]] = AccessCommandsA[Result2[1]].ExecuteReader();
+                    AccessReadersA[Result2[1]].Close();
+
                     Result = true;
                 }
                 catch (Exception ex)

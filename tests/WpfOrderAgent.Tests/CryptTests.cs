@@ -24,9 +24,8 @@ namespace WpfOrderAgent.Tests
                     sender[1] = "127.0.0.1";
                     sender[2] = "Monteur";
                     sender[3] = "monteur@example.org";
-                    // EncryptMessage cannot run under Mono (CryptDeriveKey: "CspParameters are not
-                    // supported"); DecryptMessage then answers "Crypt Error", and the local server
-                    // asks for no login, so any text does here.
+                    // [4] is the encrypted password; the local server asks for no login, so any
+                    // text does here.
                     sender[4] = "x";
                     sender[5] = "2525";
                     sender[6] = "false";

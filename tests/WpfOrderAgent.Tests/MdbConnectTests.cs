@@ -337,8 +337,9 @@ namespace WpfOrderAgent.Tests
             Assert.True(db.Update_Einstellungen(s));
 
             Assert.Equal(new[] { "DB Connection is successfully", "ReadData Successfully", "1", "zentrale@example.test" }, db.get_GlobVar("E_AA_Zentrale"));
-            Assert.Equal(new[] { "/srv/bilder", "true", "/srv/backup", "false", "true", "false" },
-                new[] { "AA_BildQuellFolder", "E_AA_AutoPicDelete", "DB_BackupFolder", "E_DB_AutoBackuponClose", "E-MailZentrale_PicSend", "AutoLogin" }
+            // Saving the settings ends the first start, which asks for them at every start until then.
+            Assert.Equal(new[] { "/srv/bilder", "true", "/srv/backup", "false", "true", "false", "false" },
+                new[] { "AA_BildQuellFolder", "E_AA_AutoPicDelete", "DB_BackupFolder", "E_DB_AutoBackuponClose", "E-MailZentrale_PicSend", "AutoLogin", "FirstSoftwareStart" }
                     .Select(v => db.get_GlobVar(v)[3]));
             Assert.Equal(new[] { "0", "" }, At(db.get_GlobVar("GibtEsNicht"), 2, 3));
 
