@@ -78,10 +78,10 @@ public void FileWriteDebugging(String DebugMeldung)
             {
                 try
                 {
-                    StreamWriter MyFile1;
-                    MyFile1 = new StreamWriter(DebugFileName, true);
-                    MyFile1.Write(DateTime.Now.ToString("dd.MM.yyyy HH:mm") + " " + DebugMeldung + "\n");
-                    MyFile1.Close();
+                    using (StreamWriter MyFile1 = new StreamWriter(DebugFileName, true))
+                    {
+                        MyFile1.Write(DateTime.Now.ToString("dd.MM.yyyy HH:mm") + " " + DebugMeldung + "\n");
+                    }
                     break;
                 }
                 catch
@@ -1052,11 +1052,9 @@ public void FileWriteDebugging(String DebugMeldung)
                 DateTime GeburtstagZwischen = Convert.ToDateTime(Geburtstag);
                 
 
-                TimeSpan ts2 = System.DateTime.Now - GeburtstagZwischen;
+                GeburtstagAge = Convert.ToString(Convert.ToInt16(JahrAktuell) - GeburtstagZwischen.Year);
 
-                GeburtstagAge = Convert.ToString(Convert.ToInt16(ts2.Days * 0.00273790926));
-
-                if (Convert.ToDateTime(GeburtstagZwischen.ToString("dd.MM." + JahrAktuell))      > Convert.ToDateTime(DateTime.Now.ToString("dd.MM." + JahrAktuell))) { GeburtstagAge = Convert.ToString(Convert.ToInt16(GeburtstagAge) - 1); }
+                if (String.CompareOrdinal(GeburtstagZwischen.ToString("MMdd"), DateTime.Now.ToString("MMdd")) > 0) { GeburtstagAge = Convert.ToString(Convert.ToInt16(GeburtstagAge) - 1); }
             }
             return GeburtstagAge;
 
@@ -1196,6 +1194,7 @@ public void FileWriteDebugging(String DebugMeldung)
         {
             is_client_SendCompleted = false;
             MailWasSend = false;
+            mailSent = false;
             MailMessage Msg = new MailMessage();
 
 
@@ -1280,18 +1279,19 @@ public void FileWriteDebugging(String DebugMeldung)
         {
             MailMessage mail = (MailMessage)e.UserState;
             string subject = mail.Subject;
+            mail.Dispose();
             if (e.Cancelled)
             {
                 string Msg = String.Format("[{0}] Send canceled.", subject);
                 is_client_SendCompleted = false;
                 MailWasSend = false;
             }
-            if (e.Error != null)
+            else if (e.Error != null)
             {
                 string Msg = String.Format("[{0}] {1}", subject, e.Error.ToString());
                 is_client_SendCompleted = true;
 
-                MailWasSend = true;
+                MailWasSend = false;
             }
             else
             {

@@ -73,6 +73,7 @@ namespace WpfOrderAgent
                     }
                     i++;
                 }
+                if (i == MaxODBC) return Result;
 
                 string ODBCString = @"Driver={Microsoft Access Driver (*.mdb)};DBQ=" + MDBPath + ";Database=" + MDBPath + ";pwd=<database-password>";
 
@@ -85,6 +86,7 @@ namespace WpfOrderAgent
             {
                 Result[0] = 0;
                 Result[0] = 0;
+                ODBCisUsed[Result[1]] = false;
                 crypt.FileWriteDebugging("ODBC ConnectionFailed:\n" + ex);
             }
             return Result;
@@ -350,6 +352,8 @@ namespace WpfOrderAgent
             else
             {
                 Result[0] = "Lost MDB Connection";
+                if (Result2[0] == 1) CloseDatabaseSQLA(Result2[1]);
+                if (Result3[0] == 1) CloseDatabaseSQLA(Result3[1]);
             }
 
             return DTResult;
@@ -1057,7 +1061,7 @@ namespace WpfOrderAgent
                             
                             if (Result[3] != "") Result[3] = crypt.DecryptMessage(Result[3]);
                         }
-                        if (Benutzername != "" && Password == Result[3])
+                        if (Benutzername != "" && Result[6] != null && Password == Result[3])
                         {
                             Result[0] = "true";
                         }
@@ -1267,6 +1271,7 @@ namespace WpfOrderAgent
                     AccessCommandsA[Result2[1]].CommandText = "delete from User where ID=" + SqlValue(ID);
                     AccessReadersA[Result2[1]] = AccessCommandsA[Result2[1]].ExecuteReader();
                     AccessReadersA[Result2[1]].Close();
+                    Result = true;
 
 
                 }
@@ -1776,7 +1781,7 @@ namespace WpfOrderAgent
 
                     if (crypt.isItaDouble(Übergabe[17]))
                     {
-                        double DoubleConverted = Convert.ToDouble(Übergabe[17].Replace('.', ','));
+                        double DoubleConverted = Convert.ToDouble(Übergabe[17].Replace(',', '.'), CultureInfo.InvariantCulture);
                         double DoubleConvertedBrutto = DoubleConverted * 1.19;
                         if (DoubleConverted > -1)
                         {
@@ -1850,7 +1855,7 @@ namespace WpfOrderAgent
                                 ZähltVariable--;
                                 AccessReadersA[Result2[1]].Close();
 
-                                SetCommand(Result2[1], "insert into kmNachweis (ID,KundeID,Kunde,km,OrderID)  values (" + ZähltVariable + "," + SqlValue(Active_Kunde[0]) + ",?," + SqlValue(Active_Kunde[10].Replace(',', '.')) + ",?)", Active_Kunde[1] + " " + Active_Kunde[2], Active_Order[0]);
+                                SetCommand(Result2[1], "insert into kmNachweis (ID,KundeID,Kunde,km,OrderID,UserID)  values (" + ZähltVariable + "," + SqlValue(Active_Kunde[0]) + ",?," + SqlValue(Active_Kunde[10].Replace(',', '.')) + ",?," + SqlValue(Active_User[6]) + ")", Active_Kunde[1] + " " + Active_Kunde[2], Active_Order[0]);
                                 AccessReadersA[Result2[1]] = AccessCommandsA[Result2[1]].ExecuteReader();
                                 AccessReadersA[Result2[1]].Close();
 

@@ -43,12 +43,27 @@ namespace WpfOrderAgent.Tests
                     string message = File.ReadAllText(stored[0]);
                     Assert.Contains("Auftrag Muster GmbH", message);
                     Assert.Contains(Path.GetFileName(attachment), message);
+
+                    // A send that fails (no server on that port) does not count as sent.
+                    sender[5] = "2526";
+                    crypt.SendMail(to, sender, "Auftrag Muster GmbH", "Tätigkeiten", 0, files);
+                    for (int i = 0; i < 100 && !crypt.is_client_SendCompleted; i++) Thread.Sleep(100);
+                    Assert.True(crypt.is_client_SendCompleted);
+                    Assert.False(crypt.MailWasSend);
                 }
                 finally
                 {
                     File.Delete(attachment);
                 }
             }
+        }
+
+        [Fact]
+        public void Age_counts_full_years_also_for_a_birthday_on_29_February()
+        {
+            int year = DateTime.Today.Year;
+            Assert.Equal("30", new Crypt().Age("01.01." + (year - 30)));
+            Assert.Equal((DateTime.Today > new DateTime(year, 2, 28) ? year - 2000 : year - 2001).ToString(), new Crypt().Age("29.02.2000"));
         }
 
         [Fact]

@@ -178,6 +178,7 @@ namespace WpfOrderAgent.Tests
             string[] wrong = db.get_User("mmeier", "Geheim");
             Assert.Equal("false", wrong[0]);
             Assert.Null(wrong[6]);
+            Assert.Equal("false", db.get_User("mmaier", "")[0]);
         }
 
         [Fact]
@@ -217,7 +218,7 @@ namespace WpfOrderAgent.Tests
                 At(a, 0, 1000, 2000, 3000, 1, 1001, 2001, 3001));
             Assert.Null(a[2]);
 
-            DataTable km = db.get_kmNachweis(new DateTime(2024, 3, 1), User(), true);
+            DataTable km = db.get_kmNachweis(new DateTime(2024, 3, 1), User(), false);
             Assert.Equal(new[] { "05.03.2024", "Bäckerei Korn Korn", "18,4" }, new[] { "Tag", "Kunde", "km" }.Select(c => km.Rows[0][c].ToString()));
             Assert.Equal(1, km.Rows.Count);
 
