@@ -251,13 +251,12 @@ namespace WpfOrderAgent
             //Button Einstellungen
             if (ButtonBox == 0) // Button: keine
             {
-                // Modes 0 and 1 set no captions, so a visible Okay button keeps the text from the
-                // last call that set one, e.g. "Ja" after an earlier Nein/Ja prompt.
                 Msg_Abbrechen.Visibility = Visibility.Hidden;
                 Msg_Okay.Visibility = Visibility.Hidden;
             }
             if (ButtonBox == 1) // Button: Okay
             {
+                Msg_Okay.Content = "Okay";
                 Msg_Abbrechen.Visibility = Visibility.Hidden;
                 Msg_Okay.Visibility = Visibility.Visible;
             }

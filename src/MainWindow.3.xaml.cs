@@ -325,6 +325,7 @@ namespace WpfOrderAgent
                     {
                         System.IO.StreamReader sr = new System.IO.StreamReader(workingDir2 + "\\HPVersion.txt", System.Text.Encoding.Default);
                         string content = sr.ReadToEnd();
+                        sr.Close();
 
                         if (content != Version)
                         {

@@ -146,9 +146,9 @@ namespace WpfOrderAgent
             //Download Ordner für Installationsdatei anlegen wenn noch nicht vorhanden
             if (!Directory.Exists(workingDir2 + @"\Temp")) Directory.CreateDirectory(workingDir2 + @"\Temp");
             //Update Laden
-            ftp.Download(workingDir2 + @"\Temp", "Modul.xml", "");
-            //XML-File laden
-            if (File.Exists(workingDir2 + @"\Temp\Modul.xml"))
+            bool geladen = ftp.Download(workingDir2 + @"\Temp", "Modul.xml", "");
+            //XML-File laden, eine alte Datei aus einem früheren Download zählt nicht
+            if (geladen && File.Exists(workingDir2 + @"\Temp\Modul.xml"))
             {
                 XmlDocument xmlDoc = new XmlDocument();
                 xmlDoc.XmlResolver = null;
@@ -191,7 +191,9 @@ namespace WpfOrderAgent
                     //Datenbank aktualisieren
                     if (mdbconnect.set_ModulUpdates(ModUpdatingArray)) BW_CheckUpdates_Module.ReportProgress(1); else BW_CheckUpdates_Module.ReportProgress(2);
                 }
+                else BW_CheckUpdates_Module.ReportProgress(2);
             }
+            else BW_CheckUpdates_Module.ReportProgress(2);
         }
         private void BW_CheckUpdates_Module_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
@@ -392,6 +394,8 @@ namespace WpfOrderAgent
                 object oDocType = 0;
                 object oMissing = System.Reflection.Missing.Value;
                 Microsoft.Office.Interop.Word.Application oWord = new Microsoft.Office.Interop.Word.Application();
+                try
+                {
                 //Neues Worddokument aus der Vorlage erstellen
                 oWordDoc = oWord.Documents.Add(ref oTemplateName, ref oVisible, ref oDocType, ref oTrue);
                 //Sichtbarkeit von Word setzen
@@ -579,10 +583,19 @@ namespace WpfOrderAgent
                     ref oMissing, ref oMissing, ref oMissing, ref oMissing, ref oMissing);
                     ////neues Dokument schließen
                     ((Microsoft.Office.Interop.Word._Application)oWord).Quit(ref oLockComments, ref oMissing, ref oMissing);
+                    oWord = null;
                     //evt. generierte Unterschriftendateien löschen
                     if (System.IO.File.Exists(workingDir2 + @"\Temp\Unterschrift" + ExportString[i] + ".jpg")) System.IO.File.Delete(workingDir2 + @"\Temp\Unterschrift" + ExportString[i] + ".jpg");
                 }
                 #endregion
+                }
+                catch
+                {
+                    //Bei einem Fehler das unsichtbare Word ohne Speichern beenden, der Fehler geht an RunWorkerCompleted
+                    object oSaveChanges = false;
+                    if (!Visible && oWord != null) ((Microsoft.Office.Interop.Word._Application)oWord).Quit(ref oSaveChanges, ref oMissing, ref oMissing);
+                    throw;
+                }
                 #region Update BeldaVik Property - Export_AA_ID.doc has been generated
                 //PropertyExportGenerated für diesen Arbeitsauftrag in der Datenbank auf true setzen
                 //evt. generiertes Exportfile von AA M. Exportiert=0 in der Datenbak vorhanden?
@@ -599,6 +612,11 @@ namespace WpfOrderAgent
         }
         private void BW_Export_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                MsgBox(0, 2, 1, "Der Export der Arbeitsaufträge ist fehlgeschlagen:\n" + e.Error.Message, "");
+                return;
+            }
             //Versende Mails für Arbeitsaufträge welche im Hintergrund bereits mit Word exportiert wurden 
             if (!BW_TryToSendMail.IsBusy) BW_TryToSendMail.RunWorkerAsync();
         }

@@ -358,6 +358,8 @@ namespace WpfOrderAgent
             object missingObj = Type.Missing;
 
             Word.Application wordApplication = new Word.Application();
+            try
+            {
             doc = wordApplication.Documents.Add(ref templ_file, ref templ_new, ref document_Type, ref missingStr);
             // In DebugMode Word stays visible, and the document is neither saved, closed nor
             // mailed (see the !DebugMode block).
@@ -513,6 +515,7 @@ namespace WpfOrderAgent
                 missingStr = false;
                 ((Word._Document)doc).SaveAs(ref targetf_str, ref format2, ref missingStr, ref missingObj, ref missingObj);
                 ((Word._Application)wordApplication).Quit(ref missingStr, ref missingObj, ref missingObj);
+                wordApplication = null;
                 Thread.Sleep(1000);
                 if (crypt.CheckInternet())
                 {
@@ -544,6 +547,14 @@ namespace WpfOrderAgent
                     BW_kmNachweisExport.ReportProgress(1);
                 }
             }
+            }
+            catch
+            {
+                // Bei einem Fehler das unsichtbare Word ohne Speichern beenden; der Fehler geht an RunWorkerCompleted.
+                object saveChanges = false;
+                if (!DebugMode && wordApplication != null) ((Word._Application)wordApplication).Quit(ref saveChanges, ref missingObj, ref missingObj);
+                throw;
+            }
         }
 
         private void BW_kmNachweisExport_ProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -569,6 +580,7 @@ namespace WpfOrderAgent
         private void BW_kmNachweisExport_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             bt_km_Nachweis_Export.IsEnabled = true;
+            if (e.Error != null) MsgBox(0, 2, 1, "Der Kilometernachweis konnte nicht erstellt werden:\n" + e.Error.Message, "");
         }
 
         private void BW_BV_DoWork(object sender, DoWorkEventArgs e)

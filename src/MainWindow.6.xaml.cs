@@ -104,12 +104,12 @@ namespace WpfOrderAgent
         }
 
         /// <summary>
-        /// RunWorkerAsync throws if a previous check is still running.
+        /// A click while a previous check is still running is ignored.
         /// </summary>
         private void mod_CheckUpdate_Click(object sender, RoutedEventArgs e)
         {
             //Start Update function for module data
-            BW_CheckUpdates_Module.RunWorkerAsync();
+            if (!BW_CheckUpdates_Module.IsBusy) BW_CheckUpdates_Module.RunWorkerAsync();
         }
 
         private void bt_Home_Click(object sender, RoutedEventArgs e)

@@ -157,10 +157,14 @@ namespace WpfOrderAgent {
                     bt_Devices_Click(sender, e);
                     handled = true;
                 }
+                if ((WindowZeigerArray[WindowZeiger] == "bt_Arbeitsauftrag")) {
+                    bt_Arbeitsauftrag_Click(sender, e);
+                    handled = true;
+                }
                 if ((handled == false)) {
                     ShowMainMenu();
                 }
-                WindowZeigerArray[WindowZeiger] = null;
+                WindowZeigerArray[WindowZeiger + 1] = null;
                 zurückButtonPressed = false;
             } else {
                 ShowMainMenu();
@@ -455,6 +459,7 @@ namespace WpfOrderAgent {
                     AA_StartZeit.Text = DateTime.Now.ToString("HH:45");
                 }
                 if ((abstand.TotalMinutes >= 52)) {
+                    AA_StartTag.Text = DateTime.Now.AddHours(1).ToString("dd.MM.yyyy");
                     AA_StartZeit.Text = DateTime.Now.AddHours(1).ToString("HH:00");
                 }
             }

@@ -160,8 +160,10 @@ namespace WpfOrderAgent
                   Active_Order = mdbconnect.get_newOrderID(Active_Kunde, startTime2, ActiveUser);
                 }
 
-                // Datei in den definierten Ordner verschieben
-                File.Move(currentFile.FullName, iCloud_Ordner + "\\" + newNum);
+                // Datei in den definierten Ordner verschieben; eine noch gesperrte Datei (z. B. vom
+                // Sync-Client) bleibt liegen und wird beim nächsten Tick übernommen.
+                try { File.Move(currentFile.FullName, iCloud_Ordner + "\\" + newNum); }
+                catch (IOException) { continue; }
 
                 // check for order folder
                 if (!Directory.Exists(workingDir2 + "\\Database\\Kunden\\" + Active_Kunde[0])) Directory.CreateDirectory(workingDir2 + "\\Database\\Kunden\\" + Active_Kunde[0]);
@@ -238,7 +240,7 @@ namespace WpfOrderAgent
       };
 
       _info1.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-      _info2.Arguments = "/C " + OpenString;
+      _info2.Arguments = "/C \"\"" + OpenString + "\"\"";
       System.Diagnostics.Process.Start(_info2);
 
       VirtKeyboardIsVisible = true;
@@ -335,8 +337,9 @@ namespace WpfOrderAgent
 
         string OpenString = workingDir2 + "\\ExportVorlage.doc";
 
-        // cmd /C with a document path starts whatever program is associated with that file type.
-        _info2.Arguments = "/C " + OpenString;
+        // cmd /C with a document path starts whatever program is associated with that file type;
+        // the doubled quotes keep a path with spaces in one piece, as in OpenFile.
+        _info2.Arguments = "/C \"\"" + OpenString + "\"\"";
         System.Diagnostics.Process.Start(_info2);
       }
     }
@@ -363,7 +366,7 @@ namespace WpfOrderAgent
 
         string OpenString = workingDir2 + "\\KMNachweis.doc";
 
-        _info2.Arguments = "/C " + OpenString;
+        _info2.Arguments = "/C \"\"" + OpenString + "\"\"";
         System.Diagnostics.Process.Start(_info2);
       }
     }
