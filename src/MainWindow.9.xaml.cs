@@ -113,7 +113,7 @@ namespace WpfOrderAgent
         // Zahl aus der Datenbank (Punkt oder Komma), sonst der Vorgabewert.
         private double Zahl(string Wert, double Vorgabe)
         {
-            return crypt.isItaDouble(Wert) ? Convert.ToDouble(Wert.Replace('.', ',')) : Vorgabe;
+            return crypt.isItaDouble(Wert) ? Convert.ToDouble(Wert.Replace(',', '.'), CultureInfo.InvariantCulture) : Vorgabe;
         }
 
         // Schreibt einen Text, wie WPFRichToText ihn liefert (jede Zeile mit "\r\n"), zurück in die
