@@ -150,8 +150,8 @@ namespace WpfOrderAgent
                 AA_Close_Berechnete_Summe.Content = "-";
                 return;
             }
-            double netto = (double.Parse(Payedh, CultureInfo.InvariantCulture) + AA_Close_int_zzgl) * Convert.ToDouble(Active_Kunde[9].Replace(',', '.'), CultureInfo.InvariantCulture)
-                + AA_Close_int_Anfahrt * Convert.ToDouble(Active_Kunde[8].Replace(',', '.'), CultureInfo.InvariantCulture);
+            double netto = (double.Parse(Payedh, CultureInfo.InvariantCulture) + AA_Close_int_zzgl) * Zahl(Active_Kunde[9], 0)
+                + AA_Close_int_Anfahrt * Zahl(Active_Kunde[8], 0);
             GesNetto = netto.ToString("0.00");
             AA_Close_BerechnungPreisOhneMatLabel.Content = "Preis ohne Material: " + GesNetto + " € netto";
             AA_Close_Berechnete_Summe.Content = (netto * 1.19).ToString("0.00") + " € brutto";
