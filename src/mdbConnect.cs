@@ -2398,7 +2398,7 @@ namespace WpfOrderAgent
                         while (AccessReadersA[Result2[1]].Read())
                         {
 
-                            string DateTime = Convert.ToString(AccessReadersA[Result2[1]].GetValue(0));
+                            string Datum = Convert.ToString(AccessReadersA[Result2[1]].GetValue(0));
                             string Key1 = Convert.ToString(AccessReadersA[Result2[1]].GetValue(1));
                             string Key2 = Convert.ToString(AccessReadersA[Result2[1]].GetValue(2));
                             string Key3 = "";
@@ -2406,7 +2406,7 @@ namespace WpfOrderAgent
                             DataRow Row = DTResult.NewRow();
 
                             Row["ID"] = Key1;
-                            Row["Datum"] = DateTime;
+                            Row["Datum"] = Datum;
                             Row["Aktivität"] = Key3 + Key2;
 
                             DTResult.Rows.Add(Row);
