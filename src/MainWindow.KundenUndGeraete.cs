@@ -20,7 +20,7 @@ namespace WpfOrderAgent {
     /// <summary>
     /// MainWindow
     /// </summary>
-    public partial class MainWindow : System.Windows.Window, System.Windows.Markup.IComponentConnector {
+    public partial class MainWindow : Window {
         
 
         public void Autosize_DGV_AA_KundenDevice() {
@@ -128,7 +128,7 @@ namespace WpfOrderAgent {
         }
         
         private void bt_zurück_Click(object sender, RoutedEventArgs e) {
-            if (((WindowZeiger > 0) && ((((object)(WindowZeigerArray[WindowZeiger])) != null) || (WindowZeigerArray[WindowZeiger] != "")))) {
+            if (((WindowZeiger > 0) && ((WindowZeigerArray[WindowZeiger] != null) || (WindowZeigerArray[WindowZeiger] != "")))) {
                 UnvisibleAllWindows();
                 WindowZeiger = WindowZeiger -1;
                 bool handled = false;
@@ -250,10 +250,10 @@ namespace WpfOrderAgent {
         }
         
         private void DGV_Kunden_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e) {
-            System.Windows.IInputElement dataGrid = e.MouseDevice.DirectlyOver;
-            if (((dataGrid != null) 
-                        && (dataGrid is FrameworkElement))) {
-                if ((((FrameworkElement)(dataGrid)).Parent is DataGridCell)) {
+            System.Windows.IInputElement ie = e.MouseDevice.DirectlyOver;
+            if (((ie != null) 
+                        && (ie is FrameworkElement))) {
+                if ((((FrameworkElement)(ie)).Parent is DataGridCell)) {
                     var grid = sender as DataGrid;
                     if (((grid != null) 
                                 && (grid.SelectedItems != null))) {
@@ -349,10 +349,10 @@ namespace WpfOrderAgent {
         }
         
         private void DGV_KundenDevice_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e) {
-            System.Windows.IInputElement dataGrid = e.MouseDevice.DirectlyOver;
-            if (((dataGrid != null) 
-                        && (dataGrid is FrameworkElement))) {
-                if ((((FrameworkElement)(dataGrid)).Parent is DataGridCell)) {
+            System.Windows.IInputElement ie = e.MouseDevice.DirectlyOver;
+            if (((ie != null) 
+                        && (ie is FrameworkElement))) {
+                if ((((FrameworkElement)(ie)).Parent is DataGridCell)) {
                     var grid = sender as DataGrid;
                     if (((grid != null) 
                                 && (grid.SelectedItems != null))) {
@@ -433,14 +433,11 @@ namespace WpfOrderAgent {
         private void AA_GetStartZeit_Click(object sender, RoutedEventArgs e) {
             DateTime volleStunde;
             TimeSpan abstand;
-            System.Nullable<bool> roundStart = RoundStart.IsChecked;
-            DateTime now;
-            if ((roundStart == false)) {
+            if ((RoundStart.IsChecked == false)) {
                 AA_StartTag.Text = DateTime.Now.ToString("dd.MM.yyyy");
                 AA_StartZeit.Text = DateTime.Now.ToString("HH:mm");
             } else {
-                now = DateTime.Now;
-                volleStunde = Convert.ToDateTime(now.ToString("dd.MM.yyyy HH:00"));
+                volleStunde = Convert.ToDateTime(DateTime.Now.ToString("dd.MM.yyyy HH:00"));
                 abstand = DateTime.Now - volleStunde;
                 AA_StartTag.Text = DateTime.Now.ToString("dd.MM.yyyy");
                 if ((abstand.TotalMinutes < 7)) {
@@ -600,10 +597,10 @@ namespace WpfOrderAgent {
         }
         
         private void DGV_AA_KundenDevice_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e) {
-            System.Windows.IInputElement dataGrid = e.MouseDevice.DirectlyOver;
-            if (((dataGrid != null) 
-                        && (dataGrid is FrameworkElement))) {
-                if ((((FrameworkElement)(dataGrid)).Parent is DataGridCell)) {
+            System.Windows.IInputElement ie = e.MouseDevice.DirectlyOver;
+            if (((ie != null) 
+                        && (ie is FrameworkElement))) {
+                if ((((FrameworkElement)(ie)).Parent is DataGridCell)) {
                     var grid = sender as DataGrid;
                     if (((grid != null) 
                                 && (grid.SelectedItems != null))) {
