@@ -413,7 +413,7 @@ namespace WpfOrderAgent
                     oBookmark = null;
                     oRange = null;
                     object oValue1 = "Supporter";
-                    oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                    oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                     oRange = oBookmark.Range;
                     oRange.Text = ActiveUser[4] + " " + ActiveUser[5];
                 }
@@ -423,7 +423,7 @@ namespace WpfOrderAgent
                     oBookmark = null;
                     oRange = null;
                     object oValue1 = "Supporter_Mail";
-                    oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                    oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                     oRange = oBookmark.Range;
                     oRange.Text = ActiveUser[7];
                 }
@@ -432,7 +432,7 @@ namespace WpfOrderAgent
                     oBookmark = null;
                     oRange = null;
                     object oValue1 = "AA_Start_Datum";
-                    oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                    oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                     oRange = oBookmark.Range;
                     oRange.Text = ArbeitsauftragArray[12];
                 }
@@ -441,7 +441,7 @@ namespace WpfOrderAgent
                     oBookmark = null;
                     oRange = null;
                     object oValue1 = "AA_Start_Zeit";
-                    oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                    oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                     oRange = oBookmark.Range;
                     oRange.Text = ArbeitsauftragArray[13];
                 }
@@ -450,7 +450,7 @@ namespace WpfOrderAgent
                     oBookmark = null;
                     oRange = null;
                     object oValue1 = "Kunde_Firma";
-                    oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                    oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                     oRange = oBookmark.Range;
                     oRange.Text = KundenDetails[1];
                 }
@@ -459,7 +459,7 @@ namespace WpfOrderAgent
                     oBookmark = null;
                     oRange = null;
                     object oValue1 = "Kunde_Name";
-                    oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                    oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                     oRange = oBookmark.Range;
                     oRange.Text = KundenDetails[2];
                 }
@@ -468,7 +468,7 @@ namespace WpfOrderAgent
                     oBookmark = null;
                     oRange = null;
                     object oValue1 = "Kunde_Strasse";
-                    oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                    oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                     oRange = oBookmark.Range;
                     oRange.Text = KundenDetails[3];
                 }
@@ -477,7 +477,7 @@ namespace WpfOrderAgent
                     oBookmark = null;
                     oRange = null;
                     object oValue1 = "Kunde_PLZ";
-                    oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                    oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                     oRange = oBookmark.Range;
                     oRange.Text = KundenDetails[4];
                 }
@@ -486,7 +486,7 @@ namespace WpfOrderAgent
                     oBookmark = null;
                     oRange = null;
                     object oValue1 = "Anfahrt";
-                    oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                    oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                     oRange = oBookmark.Range;
                     oRange.Text = ArbeitsauftragArray[5] + "x";
                 }
@@ -495,7 +495,7 @@ namespace WpfOrderAgent
                     oBookmark = null;
                     oRange = null;
                     object oValue1 = "Arbeitszeit";
-                    oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                    oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                     oRange = oBookmark.Range;
                     string ArbeitszeitText = "";
                     if (ArbeitsauftragArray[4] != "1") ArbeitszeitText = ArbeitsauftragArray[4] + "x ";
@@ -510,7 +510,7 @@ namespace WpfOrderAgent
                     oBookmark = null;
                     oRange = null;
                     object oValue1 = "Taetigkeit";
-                    oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                    oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                     oRange = oBookmark.Range;
                     oRange.Text = crypt.ConvertTätigkeitToString(mdbconnect.Get_WorkOrder_TempTätigkeit(ExportString[i]));
                 }
@@ -519,7 +519,7 @@ namespace WpfOrderAgent
                     oBookmark = null;
                     oRange = null;
                     object oValue1 = "Material";
-                    oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                    oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                     oRange = oBookmark.Range;
                     oRange.Text = ArbeitsauftragArray[2];
                 }
@@ -528,7 +528,7 @@ namespace WpfOrderAgent
                     oBookmark = null;
                     oRange = null;
                     object oValue1 = "Bemerkung";
-                    oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                    oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                     oRange = oBookmark.Range;
                     oRange.Text = ArbeitsauftragArray[1];
                 }
@@ -539,7 +539,7 @@ namespace WpfOrderAgent
                         oBookmark = null;
                         oRange = null;
                         object oValue1 = "KostenLabel";
-                        oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                        oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                         oRange = oBookmark.Range;
                         oRange.Text = "Vorleistung";
                     }
@@ -548,7 +548,7 @@ namespace WpfOrderAgent
                         oBookmark = null;
                         oRange = null;
                         object oValue1 = "Kosten";
-                        oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                        oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                         oRange = oBookmark.Range;
                         oRange.Text = "zzgl. " + ArbeitsauftragArray[7] + "h";
                     }
@@ -560,7 +560,7 @@ namespace WpfOrderAgent
                         oBookmark = null;
                         oRange = null;
                         object oValue1 = "Unterschrift";
-                        oBookmark = (Microsoft.Office.Interop.Word.Bookmark)oWordDoc.Bookmarks.Item(ref oValue1);
+                        oBookmark = oWordDoc.Bookmarks.Item(ref oValue1);
                         oRange = oBookmark.Range;
                         string sysTextpath = workingDir2 + @"\Temp\Unterschrift" + ExportString[i] + ".jpg";
                         object olinkToFile = false;
