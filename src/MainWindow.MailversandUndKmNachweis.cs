@@ -44,11 +44,11 @@ namespace WpfOrderAgent
                         bool send_ok = false;
                         if (File.Exists(workingDir2 + "\\Temp\\Export_" + WorkOrder_MailSendList[i] + ".doc"))
                         {
-                            string[] Err = new string[99];
+                            string[] KundenDetails = new string[99];
                             string[] AttachedArray = new string[100];
-                            Err[0] = WorkOrder_MailSendList[i + 1000];
+                            KundenDetails[0] = WorkOrder_MailSendList[i + 1000];
                             // Kundendaten holen ...
-                            string[] Kunde = mdbconnect.get_KundenDetails(Err);
+                            string[] Kunde = mdbconnect.get_KundenDetails(KundenDetails);
                             AttachedArray[0] = workingDir2 + "\\Temp\\Export_" + WorkOrder_MailSendList[i] + ".doc";
                             // Photos go to the office mail only when
                             // E_MailZentrale_mitProjektBilder is set. The customer copy always
@@ -280,9 +280,8 @@ namespace WpfOrderAgent
                 {
                     int n_col = 0;
                     double w_tot = 0.0;
-                    foreach (DataGridColumn col2 in dg.Columns)
+                    foreach (DataGridColumn col in dg.Columns)
                     {
-                        DataGridColumn col = col2;
                         // Columns of 5 px or less are treated as hidden and not counted.
                         if (col.ActualWidth > 5.0)
                         {
@@ -294,9 +293,8 @@ namespace WpfOrderAgent
                     double w_res = dg.RenderSize.Width - 18.0 - w_tot;
                     int j = 0;
                     double w = 0.0;
-                    foreach (DataGridColumn col2 in dg.Columns)
+                    foreach (DataGridColumn col in dg.Columns)
                     {
-                        DataGridColumn col = col2;
                         j++;
                         if (j == 4)
                         {
@@ -304,9 +302,8 @@ namespace WpfOrderAgent
                         }
                     }
                     j = 0;
-                    foreach (DataGridColumn col2 in dg.Columns)
+                    foreach (DataGridColumn col in dg.Columns)
                     {
-                        DataGridColumn col = col2;
                         j++;
                         if (j == 3)
                         {
@@ -343,7 +340,7 @@ namespace WpfOrderAgent
         private void BW_kmNachweisExport_DoWork(object sender, DoWorkEventArgs e)
         {
             BW_kmNachweisExport.ReportProgress(0);
-            DateTime Month_BeginDate = Akt_kmNachweis.AddDays((double)(-(Akt_kmNachweis.Day - 1)));
+            DateTime Month_BeginDate = Akt_kmNachweis.AddDays(-(Akt_kmNachweis.Day - 1));
             // The end date is one day before the same day of the next month. A begin on the 1st
             // gives the last day of that month.
             DateTime Month_EndDate = Month_BeginDate.AddMonths(1).AddDays(-1.0);
@@ -424,8 +421,7 @@ namespace WpfOrderAgent
                     Anz_kmNachweis++;
                 }
 
-                Word.Range rng_ = rng2;
-                Word.Table tbl = wordApplication.Application.ActiveDocument.Tables.Add(rng_, Anz_kmNachweis, 3);
+                Word.Table tbl = wordApplication.Application.ActiveDocument.Tables.Add(rng2, Anz_kmNachweis, 3);
                 tbl.Borders.Enable = 1;
 
                 int i = 1;
@@ -458,14 +454,14 @@ namespace WpfOrderAgent
                 {
                     tbl.Cell(i, 1).Range.Text = kmNachweisArray[k + 3000];
                     tbl.Cell(i, 2).Range.Text = "Büro > " + kmNachweisArray[k + 1000] + " > Büro";
-                    int cc = Convert.ToInt16(kmNachweisArray[k + 4000]);
+                    int anzahlFahrten = Convert.ToInt16(kmNachweisArray[k + 4000]);
                     // Several trips are shown as "2x 15". A single trip shows only the km value.
-                    if (cc > 1)
+                    if (anzahlFahrten > 1)
                         tbl.Cell(i, 3).Range.Text = kmNachweisArray[k + 4000] + "x " + kmNachweisArray[k + 2000];
                     else
                         tbl.Cell(i, 3).Range.Text = kmNachweisArray[k + 2000];
                     // The total counts every trip. For example, 2 trips of 15.5 km add 31.
-                    gesKm += cc * Convert.ToDouble(kmNachweisArray[k + 2000]);
+                    gesKm += anzahlFahrten * Convert.ToDouble(kmNachweisArray[k + 2000]);
                     tbl.Cell(i, 1).Width = 40.0f;
                     tbl.Cell(i, 2).Width = 400.0f;
                     tbl.Cell(i, 3).Width = 60.0f;
@@ -561,8 +557,8 @@ namespace WpfOrderAgent
         {
             if (e.ProgressPercentage == 2)
             {
-                string[] mailDAtreePerson = mdbconnect.get_MailAbsender();
-                MsgBox(0, 1, 1, "Kilometernachweis an " + mailDAtreePerson[3] + " gesendet.", "");
+                string[] Absender = mdbconnect.get_MailAbsender();
+                MsgBox(0, 1, 1, "Kilometernachweis an " + Absender[3] + " gesendet.", "");
             }
             if (e.ProgressPercentage == 1)
             {
@@ -683,14 +679,14 @@ namespace WpfOrderAgent
             try
             {
                 // The result decides whether column 1 is hidden and how the free width is split.
-                bool isIta = crypt.isItaDouble(Active_Kunde[0]);
+                bool kundeSelected = crypt.isItaDouble(Active_Kunde[0]);
                 DGV_KundenDevice.Columns[0].Width = new DataGridLength(50.0);
                 DGV_KundenDevice.Columns[1].Width = new DataGridLength(80.0);
                 DGV_KundenDevice.Columns[2].Width = new DataGridLength(0.0);
                 DGV_KundenDevice.Columns[2].Visibility = Visibility.Hidden;
                 DGV_KundenDevice.Columns[3].Width = new DataGridLength(80.0);
                 DGV_KundenDevice.Columns[4].Width = new DataGridLength(60.0);
-                if (isIta)
+                if (kundeSelected)
                 {
                     // This assignment overrides the 80 set above for column 1, so it must stay
                     // after it.
@@ -709,7 +705,7 @@ namespace WpfOrderAgent
                 }
                 double w_vis = DGV_KundenDevice.ActualWidth;
                 double w_free = w_vis - w_tot - 20.0;
-                if (isIta)
+                if (kundeSelected)
                 {
                     DGV_KundenDevice.Columns[3].Width = new DataGridLength(DGV_KundenDevice.Columns[3].Width.DisplayValue + w_free / 2.0);
                     DGV_KundenDevice.Columns[4].Width = new DataGridLength(DGV_KundenDevice.Columns[4].Width.DisplayValue + w_free / 2.0);
