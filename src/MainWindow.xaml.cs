@@ -232,16 +232,14 @@ namespace WpfOrderAgent
     private void StartVirtKeyboard()
     {
       string OpenString = workingDir2 + "\\ThirdPart\\VK\\FreeVK.exe";
-      var _info1 = new System.Diagnostics.ProcessStartInfo { UseShellExecute = true, WorkingDirectory = Environment.CurrentDirectory };
-      var _info2 = new System.Diagnostics.ProcessStartInfo
+      var _info = new System.Diagnostics.ProcessStartInfo
       {
         FileName = "cmd",
         WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden
       };
 
-      _info1.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-      _info2.Arguments = "/C \"\"" + OpenString + "\"\"";
-      System.Diagnostics.Process.Start(_info2);
+      _info.Arguments = "/C \"\"" + OpenString + "\"\"";
+      System.Diagnostics.Process.Start(_info);
 
       VirtKeyboardIsVisible = true;
     }
@@ -252,16 +250,14 @@ namespace WpfOrderAgent
       // Taskkill /IM /F force-ends every running FreeVK.exe by image name, not just one started by
       // StartVirtKeyboard.
       string OpenString = "Taskkill /IM FreeVK.exe /F";
-      var _info1 = new System.Diagnostics.ProcessStartInfo { UseShellExecute = true, WorkingDirectory = Environment.CurrentDirectory };
-      var _info2 = new System.Diagnostics.ProcessStartInfo
+      var _info = new System.Diagnostics.ProcessStartInfo
       {
         FileName = "cmd",
         WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden
       };
 
-      _info1.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-      _info2.Arguments = "/C " + OpenString;
-      System.Diagnostics.Process.Start(_info2);
+      _info.Arguments = "/C " + OpenString;
+      System.Diagnostics.Process.Start(_info);
 
       VirtKeyboardIsVisible = false;
     }
@@ -285,22 +281,18 @@ namespace WpfOrderAgent
         // backups made on one day end up in a single file.
         if (!File.Exists(archive)) OpenString = "\"\"" + workingDir2 + "\\ThirdPart\\7zip\\7z\" a \"" + archive + "\" \"" + workingDir2 + "\\*.*\" -r\"";
 
-        var _info1 = new System.Diagnostics.ProcessStartInfo { UseShellExecute = true, WorkingDirectory = Environment.CurrentDirectory };
-
-        var _info2 = new System.Diagnostics.ProcessStartInfo
+        var _info = new System.Diagnostics.ProcessStartInfo
         {
           FileName = "cmd",
           WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal
         };
 
-        _info1.WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal;
-
         // cmd /C strips the first and last quote of a line that starts and ends with one. The
         // extra outer quotes keep the 7z path and the archive path quoted after that.
-        _info2.Arguments = "/C " + OpenString;
+        _info.Arguments = "/C " + OpenString;
         // Process.Start returns at once. BackupError being false only means the backup folder
         // existed, not that 7z finished or succeeded.
-        System.Diagnostics.Process.Start(_info2);
+        System.Diagnostics.Process.Start(_info);
       }
       else
       {
@@ -321,26 +313,18 @@ namespace WpfOrderAgent
       // ExportVorlage.doc lies.
       if (Directory.Exists(validate[3]))
       {
-        var _info1 = new System.Diagnostics.ProcessStartInfo
-        {
-          UseShellExecute = true,
-          WorkingDirectory = Environment.CurrentDirectory
-        };
-
-        var _info2 = new System.Diagnostics.ProcessStartInfo
+        var _info = new System.Diagnostics.ProcessStartInfo
         {
           FileName = "cmd",
           WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden
         };
 
-        _info1.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-
         string OpenString = workingDir2 + "\\ExportVorlage.doc";
 
         // cmd /C with a document path starts whatever program is associated with that file type;
         // the doubled quotes keep a path with spaces in one piece, as in OpenFile.
-        _info2.Arguments = "/C \"\"" + OpenString + "\"\"";
-        System.Diagnostics.Process.Start(_info2);
+        _info.Arguments = "/C \"\"" + OpenString + "\"\"";
+        System.Diagnostics.Process.Start(_info);
       }
     }
 
@@ -350,47 +334,32 @@ namespace WpfOrderAgent
 
       if (Directory.Exists(validate[3]))
       {
-        var _info1 = new System.Diagnostics.ProcessStartInfo
-        {
-          UseShellExecute = true,
-          WorkingDirectory = Environment.CurrentDirectory
-        };
-
-        var _info2 = new System.Diagnostics.ProcessStartInfo
+        var _info = new System.Diagnostics.ProcessStartInfo
         {
           FileName = "cmd",
           WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden
         };
 
-        _info1.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
-
         string OpenString = workingDir2 + "\\KMNachweis.doc";
 
-        _info2.Arguments = "/C \"\"" + OpenString + "\"\"";
-        System.Diagnostics.Process.Start(_info2);
+        _info.Arguments = "/C \"\"" + OpenString + "\"\"";
+        System.Diagnostics.Process.Start(_info);
       }
     }
 
     // ÖffnenDatei
     private void OpenFile(string Filename)
     {
-      var _info1 = new System.Diagnostics.ProcessStartInfo
-      {
-        UseShellExecute = true,
-        WorkingDirectory = Environment.CurrentDirectory
-      };
-
-      var _info2 = new System.Diagnostics.ProcessStartInfo
+      var _info = new System.Diagnostics.ProcessStartInfo
       {
         FileName = "cmd",
         WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden
       };
 
-      _info1.WindowStyle = System.Diagnostics.ProcessWindowStyle.Hidden;
       // The doubled quotes survive cmd's stripping of the outer pair, so a file name containing
       // spaces still reaches the associated program as one path.
-      _info2.Arguments = "/C \"\"" + Filename + "\"\"";
-      System.Diagnostics.Process.Start(_info2);
+      _info.Arguments = "/C \"\"" + Filename + "\"\"";
+      System.Diagnostics.Process.Start(_info);
 
       VirtKeyboardIsVisible = true;
     }
