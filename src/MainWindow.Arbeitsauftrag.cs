@@ -70,7 +70,7 @@ namespace WpfOrderAgent
             AA_Close_int_zzgl = Zahl(Details[7], AA_Close_int_zzgl);
             AA_Close_MailCopy.IsChecked = Details[10] == "true";
 
-            // Tätigkeiten in den Cache (§6), die erste wird gezeigt
+            // Tätigkeiten in den Cache, die erste wird gezeigt
             AA_Tätigkeit_intCache = mdbconnect.Get_WorkOrder_TempTätigkeit(Active_Order[0]);
             Zeige_Tätigkeit(AA_Tätigkeit_intCache[0] != null ? 0 : -1);
 
@@ -129,7 +129,7 @@ namespace WpfOrderAgent
 
         #endregion
 
-        #region Tätigkeiten (Cache-Aufbau §6)
+        #region Tätigkeiten
 
         // Zeigt die Tätigkeit an der Stelle (-1: keine): Text, Nummer und ihr Gerät als aktives
         // Gerät, damit "Übernehmen" sie mit ihrem Gerät zurückschreibt.
@@ -213,7 +213,7 @@ namespace WpfOrderAgent
 
         #endregion
 
-        #region Bilder (§5)
+        #region Bilder
 
         private void AA_Bilder_Device_Click(object sender, RoutedEventArgs e)
         {
@@ -257,7 +257,7 @@ namespace WpfOrderAgent
 
         #endregion
 
-        #region Abschluss (§6, §11)
+        #region Abschluss
 
         // Endzeit jetzt, mit RoundStop auf die Viertelstunde gerundet (Grenzen wie AA_GetStartZeit);
         // der Tag folgt der gerundeten Zeit.

@@ -179,15 +179,15 @@ namespace WpfOrderAgent
                 photocollection.FileName = PhotosCollection.photofiles.GetValue(photocollection.MyIndex).ToString();
                 fname.Content = photocollection.FileName;
 
-                BitmapImage bmi2 = new BitmapImage();
-                bmi2.BeginInit();
+                BitmapImage bild = new BitmapImage();
+                bild.BeginInit();
                 // OnLoad reads the whole file during EndInit, so the image file is not kept open.
                 // IgnoreImageCache forces a re-read even when the same path was shown before.
-                bmi2.CacheOption = BitmapCacheOption.OnLoad;
-                bmi2.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-                bmi2.UriSource = new Uri(photocollection.FileName, UriKind.RelativeOrAbsolute);
-                bmi2.EndInit();
-                image1.Source = bmi2;
+                bild.CacheOption = BitmapCacheOption.OnLoad;
+                bild.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
+                bild.UriSource = new Uri(photocollection.FileName, UriKind.RelativeOrAbsolute);
+                bild.EndInit();
+                image1.Source = bild;
 
                 bool[] mail = mdbconnect.SendImageMail(photocollection.FileName);
                 E_MailIcon_Copy.Visibility = mail[0] ? Visibility.Visible : Visibility.Hidden;

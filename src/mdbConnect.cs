@@ -2049,15 +2049,15 @@ namespace WpfOrderAgent
                             string virtDate2 = Convert.ToString(AccessReadersA[Result2[1]].GetValue(11));
                             if (crypt.isItaDatetime(virtDate))
                             {
-                                DateTime WorkOrder = Convert.ToDateTime(virtDate);
-                                Result[12] = WorkOrder.ToString("dd.MM.yyyy");
-                                Result[13] = WorkOrder.ToString("HH:mm");
+                                DateTime Zeitpunkt = Convert.ToDateTime(virtDate);
+                                Result[12] = Zeitpunkt.ToString("dd.MM.yyyy");
+                                Result[13] = Zeitpunkt.ToString("HH:mm");
                             }
                             if (crypt.isItaDatetime(virtDate2))
                             {
-                                DateTime WorkOrder = Convert.ToDateTime(virtDate2);
-                                Result[14] = WorkOrder.ToString("dd.MM.yyyy");
-                                Result[15] = WorkOrder.ToString("HH:mm");
+                                DateTime Zeitpunkt = Convert.ToDateTime(virtDate2);
+                                Result[14] = Zeitpunkt.ToString("dd.MM.yyyy");
+                                Result[15] = Zeitpunkt.ToString("HH:mm");
                             }
                             Result[16] = Convert.ToString(AccessReadersA[Result2[1]].GetValue(12));
                             Result[17] = Convert.ToString(AccessReadersA[Result2[1]].GetValue(13));
