@@ -748,9 +748,9 @@ public void FileWriteDebugging(String DebugMeldung)
                 int check = 10 - (sum % 10);
                 string CheckSum = Convert.ToString(check % 10);
 
-                string EAN13ohneCheck = BarErgebnis + CheckSum;
+                string EAN13mitCheck = BarErgebnis + CheckSum;
 
-                return  EAN13ohneCheck;
+                return  EAN13mitCheck;
 
 
 
