@@ -551,7 +551,7 @@ public void FileWriteDebugging(String DebugMeldung)
             encryptedBase64 = "";
             int intRandomNumber = 0;
 
-            String encryptedMessage = "";
+            String decryptedMessage = "";
 
             if (Convert.ToString(RandomNumber) != "" & Convert.ToString(RandomNumber) != null)
             {
@@ -641,14 +641,14 @@ public void FileWriteDebugging(String DebugMeldung)
                     decStream.Close();
 
 
-                    encryptedMessage = System.Text.Encoding.UTF8.GetString(plainBytes);
+                    decryptedMessage = System.Text.Encoding.UTF8.GetString(plainBytes);
 
 
                 }
                 catch
                 {
    
-                    encryptedMessage = "Crypt Error";
+                    decryptedMessage = "Crypt Error";
 
 
 
@@ -657,11 +657,11 @@ public void FileWriteDebugging(String DebugMeldung)
             else
             {
 
-                encryptedMessage = "";
+                decryptedMessage = "";
 
             }
 
-            return encryptedMessage;
+            return decryptedMessage;
 
 
         }
