@@ -547,19 +547,19 @@ public void FileWriteDebugging(String DebugMeldung)
                 Passwort_Crypt_Proz(); //Initial
 
             }
-            String RandomNumber = encryptedBase64;
+            String encryptedMessage = encryptedBase64;
             encryptedBase64 = "";
             int intRandomNumber = 0;
 
             String decryptedMessage = "";
 
-            if (Convert.ToString(RandomNumber) != "" & Convert.ToString(RandomNumber) != null)
+            if (Convert.ToString(encryptedMessage) != "" & Convert.ToString(encryptedMessage) != null)
             {
 
                 try
                 {
 
-                    String RandomNumber1 = RandomNumber.Substring(0, 1);
+                    String RandomNumber1 = encryptedMessage.Substring(0, 1);
                     Boolean ASCII = false;
                     if (RandomNumber1 == "a"){RandomNumber1 = "10";ASCII = true;}
                     if (RandomNumber1 == "b"){RandomNumber1 = "11";ASCII = true;}
@@ -620,7 +620,7 @@ public void FileWriteDebugging(String DebugMeldung)
                     if (RandomNumber1 == "Z"){RandomNumber1 = "61";ASCII = true;}
            
 
-                    encryptedBase64 = RandomNumber.Substring(1, RandomNumber.Length - 1);
+                    encryptedBase64 = encryptedMessage.Substring(1, encryptedMessage.Length - 1);
                     String CryptPwd = Passwort_Crypt[Convert.ToInt16(RandomNumber1)];
                     TripleDESCryptoServiceProvider DES = new TripleDESCryptoServiceProvider();
                     DES.IV = new Byte[8];
